@@ -115,8 +115,8 @@ namespace KMS_Manager
         public static UInt32 ID_ICLASS_PAGE_6_KEY2_DEFAULT = 3500013;
         public static UInt32 ID_ICLASS_PAGE_7_KEY1_DEFAULT = 3500014;
         public static UInt32 ID_ICLASS_PAGE_7_KEY2_DEFAULT = 3500015;
-        public static UInt32 ID_ICLASS_PAGE_0_KEY1_OLD = 3540316;
-        public static UInt32 ID_ICLASS_PAGE_0_KEY2_OLD = 3540317;
+        public static UInt32 ID_ICLASS_PAGE_0_KEY1_OLD = 3500016;
+        public static UInt32 ID_ICLASS_PAGE_0_KEY2_OLD = 3500017;
         public static UInt32 ID_ICLASS_PAGE_1_KEY1_OLD = 3500018;
         public static UInt32 ID_ICLASS_PAGE_1_KEY2_OLD = 3500019;
         public static UInt32 ID_ICLASS_PAGE_2_KEY1_OLD = 3500020;

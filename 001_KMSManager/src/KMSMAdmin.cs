@@ -125,26 +125,26 @@ namespace KMS_Manager
             this.m__DataAdminAccess       =  new DataAdminAccess();
 
             // Load the clear key that contains the security level.
-            this.m__KMSIntObject.Load(CSTClass.ID_SECURITY_LEVEL, CSTClass.NULL, KMS_Service.algorithm.ALGO_NULL);
+            this.m__KMSIntObject.Load(CSTClass.ID_SECURITY_LEVEL, CSTClass.NULL, KMS_Service.algorithm.NONE);
             // Read this key to know the security level.
-            this.m__KMSIntObject.Read(CSTClass.ID_SECURITY_LEVEL, KMS_Service.InfoType.INFO_KEY, ref byData);
+            this.m__KMSIntObject.Read(CSTClass.ID_SECURITY_LEVEL, KMS_Service.InfoType.DATA, ref byData);
             m__security_level = Convert.ToUInt32(byData[0]);
 
             // If the security level corresponds to 0.
             if (m__security_level == 0)
             {
-                this.m__store_algo = KMS_Service.algorithm.ALGO_NULL;
-                this.m__store      = KMS_Service.algorithm.ALGO_NULL;
-                this.m__lock_algo  = KMS_Service.algorithm.ALGO_NULL;
+                this.m__store_algo = KMS_Service.algorithm.NONE;
+                this.m__store      = KMS_Service.algorithm.NONE;
+                this.m__lock_algo  = KMS_Service.algorithm.NONE;
             }
 
             // If the security level corresponds to 10.
             else if (m__security_level == 10)
             {
-                this.m__store_algo = KMS_Service.algorithm.ALGO_AES;
+                this.m__store_algo = KMS_Service.algorithm.AES_256;
 
-                this.m__lock_algo = KMS_Service.algorithm.ALGO_RSA_2048;
-                this.m__store     = KMS_Service.algorithm.ALGO_RSA_2048;
+                this.m__lock_algo = KMS_Service.algorithm.RSA2048;
+                this.m__store     = KMS_Service.algorithm.RSA2048;
             }
         }
 
@@ -156,28 +156,28 @@ namespace KMS_Manager
             Int32 iRetVal         = CSTClass.KMSMANAGER_AUTHENTICATION_SUCCESS; // successfull authentication.
 
             // Save string "NOT_SET" in the key that contains the PIN.
-            if (this.m__KMSIntObject.Write(this.m__admin_password_id, KMS_Service.InfoType.INFO_ALGO, CSTClass.StrToByteArray("NOT_SET")) < 0)
+            if (this.m__KMSIntObject.Write(this.m__admin_password_id, KMS_Service.InfoType.TYPE, CSTClass.StrToByteArray("NOT_SET")) < 0)
             {
                 iRetVal = CSTClass.KMSMANAGER_MEMORY_ERROR; // error The initialisation of the key was not possible.
                 return iRetVal;
             }
 
             // Save the PIN in the key.
-            if (this.m__KMSIntObject.Write(m__admin_password_id, KMS_Service.InfoType.INFO_KEY, i__password) < 0)
+            if (this.m__KMSIntObject.Write(m__admin_password_id, KMS_Service.InfoType.DATA, i__password) < 0)
             {
                 iRetVal = CSTClass.KMSMANAGER_WRITE_ERROR; // error While writing the password, the memory is insufficient.
                 return iRetVal;
             }
 
             // Save string "AES_KEY" in the key that might contain the console's AES 256-bit key.
-            if (this.m__KMSIntObject.Write(this.m__pph_admin_id, KMS_Service.InfoType.INFO_ALGO, CSTClass.StrToByteArray("AES_KEY")) < 0)
+            if (this.m__KMSIntObject.Write(this.m__pph_admin_id, KMS_Service.InfoType.TYPE, CSTClass.StrToByteArray("AES_KEY")) < 0)
             {
                 iRetVal = CSTClass.KMSMANAGER_MEMORY_ERROR; // error The initialisation of the key was not possible.
                 return iRetVal;
             }
 
             // Hash the PIN.
-            if (this.m__KMSIntObject.Hash(this.m__admin_password_id, KMS_Service.algorithm.ALGO_SHA1, i__password, this.m__pph_admin_id) < 0)
+            if (this.m__KMSIntObject.Hash(this.m__admin_password_id, KMS_Service.algorithm.SHA1, i__password, this.m__pph_admin_id) < 0)
             {
                 iRetVal = CSTClass.KMSMANAGER_CIPHER_ERROR; // error During the cyphering operations, the memory was not sufficient.
                 return iRetVal;
@@ -193,7 +193,7 @@ namespace KMS_Manager
             Byte[] byHashedPasswd     = new Byte[20];
 
             // Read the hashed password.
-            if (this.m__KMSIntObject.Read(this.m__pph_admin_id, KMS_Service.InfoType.INFO_KEY, ref byHashedPasswd) < 0)
+            if (this.m__KMSIntObject.Read(this.m__pph_admin_id, KMS_Service.InfoType.DATA, ref byHashedPasswd) < 0)
             {
                 iRetVal = CSTClass.KMSMANAGER_HASH_ERROR; // error The hash algorithm was selected. (if the ALGO_NULL was selected)
                 return iRetVal;
@@ -233,14 +233,14 @@ namespace KMS_Manager
             System.Buffer.BlockCopy(byZone, 0, byAeskey, 32, 16);
 
             // Write on corresponding key 48-byte console's AES key.
-            if (this.m__KMSIntObject.Write(this.m__pph_admin_id, KMS_Service.InfoType.INFO_KEY, byAeskey) < 0)
+            if (this.m__KMSIntObject.Write(this.m__pph_admin_id, KMS_Service.InfoType.DATA, byAeskey) < 0)
             {
                 iRetVal = CSTClass.KMSMANAGER_WRITE_ERROR; // error While writing an item, the memory was not sufficient.
                 return iRetVal;
             }
 
             // Decipher the private key for administrator.
-            if (this.m__KMSIntObject.Load(this.m__priv_admin_id, this.m__pph_admin_id, KMS_Service.algorithm.ALGO_AES) < 0)
+            if (this.m__KMSIntObject.Load(this.m__priv_admin_id, this.m__pph_admin_id, KMS_Service.algorithm.AES_256) < 0)
             {
                 iRetVal = CSTClass.KMSMANAGER_AUTHENTICATION_FAILED; // error When loading the key, the algorithm for the key and data cyphering was not the same.
                 return iRetVal;
@@ -263,14 +263,14 @@ namespace KMS_Manager
             // Check if the decipher operations were succesful,
             Byte[] byPrimKey = new Byte[48];
             // verify if the primary parent key that reads the data is deciphered.
-            if (this.m__KMSIntObject.Read(this.m__pph_read_id, KMS_Service.InfoType.INFO_KEY, ref byPrimKey) < 0)
+            if (this.m__KMSIntObject.Read(this.m__pph_read_id, KMS_Service.InfoType.DATA, ref byPrimKey) < 0)
             {
                 iRetVal = CSTClass.KMSMANAGER_MOVE_ERROR; // error While moving a key to another key, the target key was not deciphered.
                 return iRetVal;
             }
 
             // verify if the primary parent that writes the data is deciphered.
-            if (this.m__KMSIntObject.Read(this.m__pph_write_id, KMS_Service.InfoType.INFO_KEY, ref byPrimKey) < 0)
+            if (this.m__KMSIntObject.Read(this.m__pph_write_id, KMS_Service.InfoType.DATA, ref byPrimKey) < 0)
             {
                 iRetVal = CSTClass.KMSMANAGER_MOVE_ERROR; // error While moving a key to another key, the target key was not deciphered.
                 return iRetVal;
@@ -297,28 +297,28 @@ namespace KMS_Manager
             }
 
             // Save string "NOT_SET" in the key that contains the new PIN.
-            if (this.m__KMSIntObject.Write(this.m__admin_password_id, KMS_Service.InfoType.INFO_ALGO, CSTClass.StrToByteArray("NOT_SET")) < 0)
+            if (this.m__KMSIntObject.Write(this.m__admin_password_id, KMS_Service.InfoType.TYPE, CSTClass.StrToByteArray("NOT_SET")) < 0)
             {
                 iRetVal = CSTClass.KMSMANAGER_MEMORY_ERROR; // error The initialisation of the key was not possible.
                 return iRetVal;
             }
 
             // Save the new PIN.
-            if (this.m__KMSIntObject.Write(this.m__admin_password_id, KMS_Service.InfoType.INFO_KEY, i__new_password) < 0)
+            if (this.m__KMSIntObject.Write(this.m__admin_password_id, KMS_Service.InfoType.DATA, i__new_password) < 0)
             {
                 iRetVal = CSTClass.KMSMANAGER_MEMORY_ERROR; // error While writing the password, the memory is insufficient.
                 return iRetVal;
             }
 
             // Save string "AES_KEY" in the key that might contain the console's AES 256-bit key.
-            if (this.m__KMSIntObject.Write(this.m__pph_admin_id, KMS_Service.InfoType.INFO_ALGO, CSTClass.StrToByteArray("AES_KEY")) < 0)
+            if (this.m__KMSIntObject.Write(this.m__pph_admin_id, KMS_Service.InfoType.TYPE, CSTClass.StrToByteArray("AES_KEY")) < 0)
             {
                 iRetVal = CSTClass.KMSMANAGER_MEMORY_ERROR; // error The initialisation of the key was not possible.
                 return iRetVal;
             }
 
             // Hash the new PIN.
-            if (this.m__KMSIntObject.Hash(this.m__admin_password_id, KMS_Service.algorithm.ALGO_SHA1, i__new_password, this.m__pph_admin_id) < 0)
+            if (this.m__KMSIntObject.Hash(this.m__admin_password_id, KMS_Service.algorithm.SHA1, i__new_password, this.m__pph_admin_id) < 0)
             {
                 iRetVal = CSTClass.KMSMANAGER_CIPHER_ERROR; // error During the cyphering operations, the memory was not sufficient.
                 return iRetVal;
@@ -327,7 +327,7 @@ namespace KMS_Manager
             Byte[] byHashedPasswd     = new Byte[20];
 
             // Read the hashed password.
-            if (this.m__KMSIntObject.Read(this.m__pph_admin_id, KMS_Service.InfoType.INFO_KEY, ref byHashedPasswd) < 0)
+            if (this.m__KMSIntObject.Read(this.m__pph_admin_id, KMS_Service.InfoType.DATA, ref byHashedPasswd) < 0)
             {
                 iRetVal = CSTClass.KMSMANAGER_HASH_ERROR; // error The hash algorithm was selected. (if the ALGO_NULL was selected)
                 return iRetVal;
@@ -367,21 +367,21 @@ namespace KMS_Manager
             System.Buffer.BlockCopy(byZone, 0, byAeskey, 32, 16);
 
             // Write on corresponding key 48-byte console's AES key.
-            if (this.m__KMSIntObject.Write(this.m__pph_admin_id, KMS_Service.InfoType.INFO_KEY, byAeskey) < 0)
+            if (this.m__KMSIntObject.Write(this.m__pph_admin_id, KMS_Service.InfoType.DATA, byAeskey) < 0)
             {
                 iRetVal = CSTClass.KMSMANAGER_WRITE_ERROR; // error While writing an item, the memory was not sufficient.
                 return iRetVal;
             }
 
             // Cipher the private key for administrator.
-            if (this.m__KMSIntObject.Store(this.m__priv_admin_id, this.m__pph_admin_id, KMS_Service.algorithm.ALGO_AES) < 0)
+            if (this.m__KMSIntObject.Store(this.m__priv_admin_id, this.m__pph_admin_id, KMS_Service.algorithm.AES_256) < 0)
             {
                 iRetVal = CSTClass.KMSMANAGER_STORE_ERROR; // error The selected key was not compatible with the selected process.
                 return iRetVal;
             }
 
             // Load the master public key for write.
-            if (this.m__KMSIntObject.Load(CSTClass.ID_PUB_WRITE, CSTClass.NULL, KMS_Service.algorithm.ALGO_NULL) < 0)
+            if (this.m__KMSIntObject.Load(CSTClass.ID_PUB_WRITE, CSTClass.NULL, KMS_Service.algorithm.NONE) < 0)
             {
                 iRetVal = CSTClass.KMSMANAGER_AUTHENTICATION_FAILED; // error When loading the key, the algorithm for the key and data cyphering was not the same.
                 return iRetVal;
@@ -424,28 +424,28 @@ namespace KMS_Manager
             }
 
             // Save string "NOT_SET" in the key that contains the user's PIN.
-            if (this.m__KMSIntObject.Write(uiMemPasswd, KMS_Service.InfoType.INFO_ALGO, CSTClass.StrToByteArray("NOT_SET")) < 0)
+            if (this.m__KMSIntObject.Write(uiMemPasswd, KMS_Service.InfoType.TYPE, CSTClass.StrToByteArray("NOT_SET")) < 0)
             {
                 iRetVal = CSTClass.KMSMANAGER_WRITE_ERROR; // error User's key initialisation failed.
                 return iRetVal;
             }
 
             // Save the user's PIN.
-            if (this.m__KMSIntObject.Write(uiMemPasswd, KMS_Service.InfoType.INFO_KEY, i__password_new) < 0)
+            if (this.m__KMSIntObject.Write(uiMemPasswd, KMS_Service.InfoType.DATA, i__password_new) < 0)
             {
                 iRetVal = CSTClass.KMSMANAGER_WRITE_ERROR; // error No sufficient memory while writing the user's PIN.
                 return iRetVal;
             }
 
             // Save string "AES_KEY" in the key that might contain the console's AES 256-bit key.
-            if (this.m__KMSIntObject.Write(uiPphUser, KMS_Service.InfoType.INFO_ALGO, CSTClass.StrToByteArray("AES_KEY")) < 0)
+            if (this.m__KMSIntObject.Write(uiPphUser, KMS_Service.InfoType.TYPE, CSTClass.StrToByteArray("AES_KEY")) < 0)
             {
                 iRetVal = CSTClass.KMSMANAGER_MEMORY_ERROR; // error The initialisation of the key was not possible.
                 return iRetVal;
             }
 
             // Hash the user's PIN.
-            if (this.m__KMSIntObject.Hash(uiMemPasswd, KMS_Service.algorithm.ALGO_SHA1, i__password_new, uiPphUser) < 0)
+            if (this.m__KMSIntObject.Hash(uiMemPasswd, KMS_Service.algorithm.SHA1, i__password_new, uiPphUser) < 0)
             {
                 iRetVal = CSTClass.KMSMANAGER_HASH_ERROR; // error A hash algorithm was not selected or memory is insufficient.
                 return iRetVal;
@@ -454,7 +454,7 @@ namespace KMS_Manager
             Byte[] byHashedPasswd     = new Byte[20];
 
             // Read the hashed password.
-            if (this.m__KMSIntObject.Read(uiPphUser, KMS_Service.InfoType.INFO_KEY, ref byHashedPasswd) < 0)
+            if (this.m__KMSIntObject.Read(uiPphUser, KMS_Service.InfoType.DATA, ref byHashedPasswd) < 0)
             {
                 iRetVal = CSTClass.KMSMANAGER_HASH_ERROR; // error during reading the hashed password.
                 return iRetVal;
@@ -494,42 +494,42 @@ namespace KMS_Manager
             System.Buffer.BlockCopy(byZone, 0, byAeskey, 32, 16);
 
             // Write on corresponding key 48-byte console's AES key.
-            if (this.m__KMSIntObject.Write(uiPphUser, KMS_Service.InfoType.INFO_KEY, byAeskey) < 0)
+            if (this.m__KMSIntObject.Write(uiPphUser, KMS_Service.InfoType.DATA, byAeskey) < 0)
             {
                 iRetVal = CSTClass.KMSMANAGER_WRITE_ERROR; // error While writing an item, the memory was not sufficient.
                 return iRetVal;
             }
 
             // Generate the 2048-bit RSA keys.
-            if (this.m__KMSIntObject.Generate(uiPubKey, KMS_Service.algorithm.ALGO_RSA_2048, 2048) < 0)
+            if (this.m__KMSIntObject.Generate(uiPubKey, KMS_Service.algorithm.RSA2048, 2048) < 0)
             {
                 iRetVal = CSTClass.KMSMANAGER_CIPHER_ERROR; // error During the cyphering operations, the memory was not sufficient.
                 return iRetVal;
             }
 
             // Indicate that the private key belongs to zone 2.
-            if (this.m__KMSIntObject.Write(uiPrivKey, KMS_Service.InfoType.INFO_ZONE, BitConverter.GetBytes(CSTClass.ZONE2)) < 0)
+            if (this.m__KMSIntObject.Write(uiPrivKey, KMS_Service.InfoType.ZONE, BitConverter.GetBytes(CSTClass.ZONE2)) < 0)
             {
                 iRetVal = CSTClass.KMSMANAGER_WRITE_ERROR; // error While writing an item, the memory was not sufficient.
                 return iRetVal;
             }
 
             // Cipher the private key of RSA where the authentication process is twice.
-            if (this.m__KMSIntObject.Store(uiPrivKey, uiPphUser, KMS_Service.algorithm.ALGO_AES) < 0)
+            if (this.m__KMSIntObject.Store(uiPrivKey, uiPphUser, KMS_Service.algorithm.AES_256) < 0)
             {
                 iRetVal = CSTClass.KMSMANAGER_STORE_ERROR; // error The selected key was not compatible with the selected process.
                 return iRetVal;
             }
 
             // Indicate that the public key belongs to zone 2.
-            if (this.m__KMSIntObject.Write(uiPubKey, KMS_Service.InfoType.INFO_ZONE, BitConverter.GetBytes(CSTClass.ZONE2)) < 0)
+            if (this.m__KMSIntObject.Write(uiPubKey, KMS_Service.InfoType.ZONE, BitConverter.GetBytes(CSTClass.ZONE2)) < 0)
             {
                 iRetVal = CSTClass.KMSMANAGER_WRITE_ERROR; // error While writing an item, the memory was not sufficient.
                 return iRetVal;
             }
 
             // Export the public key.
-            if (this.m__KMSIntObject.Store(uiPubKey, CSTClass.NULL, KMS_Service.algorithm.ALGO_NULL) < 0)
+            if (this.m__KMSIntObject.Store(uiPubKey, CSTClass.NULL, KMS_Service.algorithm.NONE) < 0)
             {
                 iRetVal = CSTClass.KMSMANAGER_STORE_ERROR; // error The selected key was not compatible with the selected process.
                 return iRetVal;
@@ -538,21 +538,21 @@ namespace KMS_Manager
             Byte[] byPrimKeyRead   = new Byte[48];
 
             // Read the primary parent key that reads data from administrator.
-            if (this.m__KMSIntObject.Read(this.m__pph_read_id, KMS_Service.InfoType.INFO_KEY, ref byPrimKeyRead) < 0)
+            if (this.m__KMSIntObject.Read(this.m__pph_read_id, KMS_Service.InfoType.DATA, ref byPrimKeyRead) < 0)
             {
                 iRetVal = CSTClass.KMSMANAGER_MOVE_ERROR; // error While moving a key to another key, the source key was not deciphered.
                 return iRetVal;
             }
 
             // Write on user's primary parent key for read, corresponding data.
-            if (this.m__KMSIntObject.Write(uiReadPrimKeyUser, KMS_Service.InfoType.INFO_KEY, byPrimKeyRead) < 0)
+            if (this.m__KMSIntObject.Write(uiReadPrimKeyUser, KMS_Service.InfoType.DATA, byPrimKeyRead) < 0)
             {
                 iRetVal = CSTClass.KMSMANAGER_WRITE_ERROR; // error While writing an item, the memory was not sufficient.
                 return iRetVal;
             }
 
             // Indicate that the primary parent key belongs to zone 2.
-            if (this.m__KMSIntObject.Write(uiReadPrimKeyUser, KMS_Service.InfoType.INFO_ZONE, BitConverter.GetBytes(CSTClass.ZONE2)) < 0)
+            if (this.m__KMSIntObject.Write(uiReadPrimKeyUser, KMS_Service.InfoType.ZONE, BitConverter.GetBytes(CSTClass.ZONE2)) < 0)
             {
                 iRetVal = CSTClass.KMSMANAGER_WRITE_ERROR; // error While writing an item, the memory was not sufficient.
                 return iRetVal;
@@ -611,28 +611,28 @@ namespace KMS_Manager
             }
 
             // Save string "NOT_SET" in the key that contains the new administrator's PIN.
-            if (this.m__KMSIntObject.Write(uiMemPasswdAdmin, KMS_Service.InfoType.INFO_KEY, CSTClass.StrToByteArray("NOT_SET")) < 0)
+            if (this.m__KMSIntObject.Write(uiMemPasswdAdmin, KMS_Service.InfoType.DATA, CSTClass.StrToByteArray("NOT_SET")) < 0)
             {
                 iRetVal = CSTClass.KMSMANAGER_WRITE_ERROR; // error New administrator's key initialisation failed.
                 return iRetVal;
             }
 
             // Save the new administrator's PIN.
-            if (this.m__KMSIntObject.Write(uiMemPasswdAdmin, KMS_Service.InfoType.INFO_KEY, i__password_new) < 0)
+            if (this.m__KMSIntObject.Write(uiMemPasswdAdmin, KMS_Service.InfoType.DATA, i__password_new) < 0)
             {
                 iRetVal = CSTClass.KMSMANAGER_WRITE_ERROR; // error No sufficient memory while writing the new administrator's PIN.
                 return iRetVal;
             }
 
             // Save string "AES_KEY" in the key that might contain the console's AES 256-bit key.
-            if (this.m__KMSIntObject.Write(uiPphAdmin, KMS_Service.InfoType.INFO_ALGO, CSTClass.StrToByteArray("AES_KEY")) < 0)
+            if (this.m__KMSIntObject.Write(uiPphAdmin, KMS_Service.InfoType.TYPE, CSTClass.StrToByteArray("AES_KEY")) < 0)
             {
                 iRetVal = CSTClass.KMSMANAGER_WRITE_ERROR; // error The initialisation of the key was not possible.
                 return iRetVal;
             }
 
             // Hash the new administrator's PIN.
-            if (this.m__KMSIntObject.Hash(uiMemPasswdAdmin, KMS_Service.algorithm.ALGO_SHA1, i__password_new, uiPphAdmin) < 0)
+            if (this.m__KMSIntObject.Hash(uiMemPasswdAdmin, KMS_Service.algorithm.SHA1, i__password_new, uiPphAdmin) < 0)
             {
                 iRetVal = CSTClass.KMSMANAGER_HASH_ERROR; // error A hash algorithm was not selected or memory is insufficient.
                 return iRetVal;
@@ -641,7 +641,7 @@ namespace KMS_Manager
             Byte[] byHashedPasswd = new Byte[20];
 
             // Read the hashed password.
-            if (this.m__KMSIntObject.Read(uiPphAdmin, KMS_Service.InfoType.INFO_KEY, ref byHashedPasswd) < 0)
+            if (this.m__KMSIntObject.Read(uiPphAdmin, KMS_Service.InfoType.DATA, ref byHashedPasswd) < 0)
             {
                 iRetVal = CSTClass.KMSMANAGER_HASH_ERROR; // error during reading the hashed password.
                 return iRetVal;
@@ -681,42 +681,42 @@ namespace KMS_Manager
             System.Buffer.BlockCopy(byZone, 0, byAeskey, 32, 16);
 
             // Write on corresponding key 48-byte console's AES key.
-            if (this.m__KMSIntObject.Write(uiPphAdmin, KMS_Service.InfoType.INFO_KEY, byAeskey) < 0)
+            if (this.m__KMSIntObject.Write(uiPphAdmin, KMS_Service.InfoType.DATA, byAeskey) < 0)
             {
                 iRetVal = CSTClass.KMSMANAGER_WRITE_ERROR; // error While writing an item, the memory was not sufficient.
                 return iRetVal;
             }
 
             // Generate the 2048-bit RSA keys.
-            if (this.m__KMSIntObject.Generate(uiPubKey, KMS_Service.algorithm.ALGO_RSA_2048, 2048) < 0)
+            if (this.m__KMSIntObject.Generate(uiPubKey, KMS_Service.algorithm.RSA2048, 2048) < 0)
             {
                 iRetVal = CSTClass.KMSMANAGER_CIPHER_ERROR; // error During the cyphering operations, the memory was not sufficient.
                 return iRetVal;
             }
 
             // Indicate that the private key belongs to zone 2.
-            if (this.m__KMSIntObject.Write(uiPrivKey, KMS_Service.InfoType.INFO_ZONE, BitConverter.GetBytes(CSTClass.ZONE2)) < 0)
+            if (this.m__KMSIntObject.Write(uiPrivKey, KMS_Service.InfoType.ZONE, BitConverter.GetBytes(CSTClass.ZONE2)) < 0)
             {
                 iRetVal = CSTClass.KMSMANAGER_WRITE_ERROR; // error While writing an item, the memory was not sufficient.
                 return iRetVal;
             }
 
             // Cipher the private key of RSA where the authentication process is twice.
-            if (this.m__KMSIntObject.Store(uiPrivKey, uiPphAdmin, KMS_Service.algorithm.ALGO_AES) < 0)
+            if (this.m__KMSIntObject.Store(uiPrivKey, uiPphAdmin, KMS_Service.algorithm.AES_256) < 0)
             {
                 iRetVal = CSTClass.KMSMANAGER_STORE_ERROR; // error The selected key was not compatible with the selected process.
                 return iRetVal;
             }
 
             // Indicate that the public key belongs to zone 2.
-            if (this.m__KMSIntObject.Write(uiPubKey, KMS_Service.InfoType.INFO_ZONE, BitConverter.GetBytes(CSTClass.ZONE2)) < 0)
+            if (this.m__KMSIntObject.Write(uiPubKey, KMS_Service.InfoType.ZONE, BitConverter.GetBytes(CSTClass.ZONE2)) < 0)
             {
                 iRetVal = CSTClass.KMSMANAGER_WRITE_ERROR; // error While writing an item, the memory was not sufficient.
                 return iRetVal;
             }
 
             // Export the public key.
-            if (this.m__KMSIntObject.Store(uiPubKey, CSTClass.NULL, KMS_Service.algorithm.ALGO_NULL) < 0)
+            if (this.m__KMSIntObject.Store(uiPubKey, CSTClass.NULL, KMS_Service.algorithm.NONE) < 0)
             {
                 iRetVal = CSTClass.KMSMANAGER_STORE_ERROR; // error The selected key was not compatible with the selected process.
                 return iRetVal;
@@ -725,21 +725,21 @@ namespace KMS_Manager
             Byte[] byPrimKeyRead   = new Byte[48];
 
             // Read the primary parent key that reads data from administrator.
-            if (this.m__KMSIntObject.Read(this.m__pph_read_id, KMS_Service.InfoType.INFO_KEY, ref byPrimKeyRead) < 0)
+            if (this.m__KMSIntObject.Read(this.m__pph_read_id, KMS_Service.InfoType.DATA, ref byPrimKeyRead) < 0)
             {
                 iRetVal = CSTClass.KMSMANAGER_MOVE_ERROR; // error While moving a key to another key, the source key was not deciphered.
                 return iRetVal;
             }
 
             // Write on new administrator's primary parent key for read, corresponding data.
-            if (this.m__KMSIntObject.Write(uiReadPrimKeyAdmin, KMS_Service.InfoType.INFO_KEY, byPrimKeyRead) < 0)
+            if (this.m__KMSIntObject.Write(uiReadPrimKeyAdmin, KMS_Service.InfoType.DATA, byPrimKeyRead) < 0)
             {
                 iRetVal = CSTClass.KMSMANAGER_WRITE_ERROR; // error While writing an item, the memory was not sufficient.
                 return iRetVal;
             }
 
             // Indicate that the primary parent key belongs to zone 2.
-            if (this.m__KMSIntObject.Write(uiReadPrimKeyAdmin, KMS_Service.InfoType.INFO_ZONE, BitConverter.GetBytes(CSTClass.ZONE2)) < 0)
+            if (this.m__KMSIntObject.Write(uiReadPrimKeyAdmin, KMS_Service.InfoType.ZONE, BitConverter.GetBytes(CSTClass.ZONE2)) < 0)
             {
                 iRetVal = CSTClass.KMSMANAGER_WRITE_ERROR; // error While writing an item, the memory was not sufficient.
                 return iRetVal;
@@ -753,21 +753,21 @@ namespace KMS_Manager
             }
 
             // Read the primary parent key that writes data from administrator.
-            if (this.m__KMSIntObject.Read(this.m__pph_write_id, KMS_Service.InfoType.INFO_KEY, ref byPrimKeyRead) < 0)
+            if (this.m__KMSIntObject.Read(this.m__pph_write_id, KMS_Service.InfoType.DATA, ref byPrimKeyRead) < 0)
             {
                 iRetVal = CSTClass.KMSMANAGER_MOVE_ERROR; // error While moving a key to another key, the source key was not deciphered.
                 return iRetVal;
             }
 
             // Write on new administrator's primary parent key for write, corresponding data.
-            if (this.m__KMSIntObject.Write(uiWritePrimKeyAdmin, KMS_Service.InfoType.INFO_KEY, byPrimKeyRead) < 0)
+            if (this.m__KMSIntObject.Write(uiWritePrimKeyAdmin, KMS_Service.InfoType.DATA, byPrimKeyRead) < 0)
             {
                  iRetVal = CSTClass.KMSMANAGER_WRITE_ERROR; // error While writing an item, the memory was not sufficient.
                 return iRetVal;
             }
 
             // Indicate that the primary parent key belongs to zone 2.
-            if (this.m__KMSIntObject.Write(uiWritePrimKeyAdmin, KMS_Service.InfoType.INFO_ZONE, BitConverter.GetBytes(CSTClass.ZONE2)) < 0)
+            if (this.m__KMSIntObject.Write(uiWritePrimKeyAdmin, KMS_Service.InfoType.ZONE, BitConverter.GetBytes(CSTClass.ZONE2)) < 0)
             {
                 iRetVal = CSTClass.KMSMANAGER_WRITE_ERROR; // error While writing an item, the memory was not sufficient.
                 return iRetVal;
@@ -948,7 +948,7 @@ namespace KMS_Manager
             }
 
             // Load the administrator's public key for zone 1 (master public key for write).
-            if (this.m__KMSIntObject.Load(CSTClass.ID_PUB_WRITE, CSTClass.NULL, KMS_Service.algorithm.ALGO_NULL) < 0)
+            if (this.m__KMSIntObject.Load(CSTClass.ID_PUB_WRITE, CSTClass.NULL, KMS_Service.algorithm.NONE) < 0)
             {
                 iRetVal = CSTClass.KMSMANAGER_AUTHENTICATION_FAILED; // The authetication failed.
                 return iRetVal;
@@ -962,7 +962,7 @@ namespace KMS_Manager
             }
 
             // Load the administrator's public key for zone 1.
-            if (this.m__KMSIntObject.Load(CSTClass.ID_PUB_READ, CSTClass.NULL, KMS_Service.algorithm.ALGO_NULL) < 0)
+            if (this.m__KMSIntObject.Load(CSTClass.ID_PUB_READ, CSTClass.NULL, KMS_Service.algorithm.NONE) < 0)
             {
                 iRetVal = CSTClass.KMSMANAGER_LOAD_ERROR; // The key loaded at the beginning is a pair key (zone 1 and zone 2).
                 return iRetVal;
@@ -1035,7 +1035,7 @@ namespace KMS_Manager
             }
 
             // Load the administrator's public key for zone 1 (master).
-            if (this.m__KMSIntObject.Load(CSTClass.ID_PUB_WRITE, CSTClass.NULL, KMS_Service.algorithm.ALGO_NULL) < 0)
+            if (this.m__KMSIntObject.Load(CSTClass.ID_PUB_WRITE, CSTClass.NULL, KMS_Service.algorithm.NONE) < 0)
             {
                 iRetVal = CSTClass.KMSMANAGER_AUTHENTICATION_FAILED; // The authetication failed.
                 return iRetVal;

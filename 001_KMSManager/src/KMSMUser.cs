@@ -42,22 +42,22 @@ namespace KMS_Manager
             m__KMSIntObject = new KMSdll();
             m__DataUserAccess = new DataUserAccess();
 
-            m__KMSIntObject.Load(CSTClass.ID_SECURITY_LEVEL, CSTClass.NULL, algorithm.NON_CIPHERED);
-            m__KMSIntObject.Read(CSTClass.ID_SECURITY_LEVEL, InfoType.KEY, ref l_security_level);
+            m__KMSIntObject.Load(CSTClass.ID_SECURITY_LEVEL, CSTClass.NULL, algorithm.NONE);
+            m__KMSIntObject.Read(CSTClass.ID_SECURITY_LEVEL, InfoType.DATA, ref l_security_level);
 
             m__security_level = Convert.ToUInt32(l_security_level[0]);
 
             if (m__security_level == 0)
             {
-                m__store_algo = algorithm.NON_CIPHERED;
-                m__store = algorithm.NON_CIPHERED;
-                m__lock_algo = algorithm.NON_CIPHERED;
+                m__store_algo = algorithm.NONE;
+                m__store = algorithm.NONE;
+                m__lock_algo = algorithm.NONE;
             }
             else if (m__security_level == 10)
             {
-                m__store_algo = algorithm.AES_CBC;
-                m__lock_algo = algorithm.CMAC_AES_96;
-                m__store = algorithm.CMAC_AES_96;
+                m__store_algo = algorithm.AES_256;
+                m__lock_algo = algorithm.RSA2048;
+                m__store = algorithm.RSA2048;
             }
         }
 
@@ -69,22 +69,22 @@ namespace KMS_Manager
             byte[] l_add_in_end = new Byte[16];
             int l_ret = CSTClass.KMSMANAGER_AUTHENTICATION_SUCCESS;
 
-            if (m__KMSIntObject.Write(m__user_password_id, InfoType.PASSWORD, CSTClass.StrToByteArray("NOT_SET")) < 0)
+            if (m__KMSIntObject.Write(m__user_password_id, InfoType.TYPE, CSTClass.StrToByteArray("NOT_SET")) < 0)
             {
                 l_ret = CSTClass.KMSMANAGER_WRITE_ERROR;
                 return l_ret;
             }
-            if (m__KMSIntObject.Write(m__user_password_id, InfoType.KEY, i__password) < 0)
+            if (m__KMSIntObject.Write(m__user_password_id, InfoType.DATA, i__password) < 0)
             {
                 l_ret = CSTClass.KMSMANAGER_WRITE_ERROR;
                 return l_ret;
             }
-            if (m__KMSIntObject.Write(m__pph_user_prim, InfoType.PASSWORD, CSTClass.StrToByteArray("AES_KEY")) < 0)
+            if (m__KMSIntObject.Write(m__pph_user_prim, InfoType.TYPE, CSTClass.StrToByteArray("AES_KEY")) < 0)
             {
                 l_ret = CSTClass.KMSMANAGER_WRITE_ERROR;
                 return l_ret;
             }
-            if (m__KMSIntObject.Hash(m__user_password_id, algorithm.SHA_1, i__password, m__pph_user_prim) < 0)
+            if (m__KMSIntObject.Hash(m__user_password_id, algorithm.SHA1, i__password, m__pph_user_prim) < 0)
             {
                 l_ret = CSTClass.KMSMANAGER_CIPHER_ERROR;
                 return l_ret;
@@ -94,7 +94,7 @@ namespace KMS_Manager
                 l_ret = CSTClass.KMSMANAGER_MEMORY_ERROR;
                 return l_ret;
             }
-            if (m__KMSIntObject.Read(m__pph_user_prim, InfoType.KEY, ref l__pph_user_priv) < 0)
+            if (m__KMSIntObject.Read(m__pph_user_prim, InfoType.DATA, ref l__pph_user_priv) < 0)
             {
                 l_ret = CSTClass.KMSMANAGER_HASH_ERROR;
                 return l_ret;
@@ -116,12 +116,12 @@ namespace KMS_Manager
             }
             Buffer.BlockCopy(l_pph_user_priv_beg, 0, l_password_plus_pph_user_priv, 0, 32);
             Buffer.BlockCopy(l_add_in_end, 0, l_password_plus_pph_user_priv, 32, 16);
-            if (m__KMSIntObject.Write(m__pph_user_prim, InfoType.KEY, l_password_plus_pph_user_priv) < 0)
+            if (m__KMSIntObject.Write(m__pph_user_prim, InfoType.DATA, l_password_plus_pph_user_priv) < 0)
             {
                 l_ret = CSTClass.KMSMANAGER_WRITE_ERROR;
                 return l_ret;
             }
-            if (m__KMSIntObject.Load(m__priv_user_id, m__pph_user_prim, algorithm.AES_CBC) < 0)
+            if (m__KMSIntObject.Load(m__priv_user_id, m__pph_user_prim, algorithm.AES_256) < 0)
             {
                 l_ret = CSTClass.KMSMANAGER_AUTHENTICATION_FAILED;
                 return l_ret;
@@ -149,27 +149,27 @@ namespace KMS_Manager
                 l_ret = CSTClass.KMSMANAGER_AUTHENTICATION_FAILED;
                 return l_ret;
             }
-            if (m__KMSIntObject.Write(m__user_password_id, InfoType.PASSWORD, CSTClass.StrToByteArray("NOT_SET")) < 0)
+            if (m__KMSIntObject.Write(m__user_password_id, InfoType.TYPE, CSTClass.StrToByteArray("NOT_SET")) < 0)
             {
                 l_ret = CSTClass.KMSMANAGER_MEMORY_ERROR;
                 return l_ret;
             }
-            if (m__KMSIntObject.Write(m__user_password_id, InfoType.KEY, i__new_password_user) < 0)
+            if (m__KMSIntObject.Write(m__user_password_id, InfoType.DATA, i__new_password_user) < 0)
             {
                 l_ret = CSTClass.KMSMANAGER_MEMORY_ERROR;
                 return l_ret;
             }
-            if (m__KMSIntObject.Write(m__pph_user_prim, InfoType.PASSWORD, CSTClass.StrToByteArray("AES_KEY")) < 0)
+            if (m__KMSIntObject.Write(m__pph_user_prim, InfoType.TYPE, CSTClass.StrToByteArray("AES_KEY")) < 0)
             {
                 l_ret = CSTClass.KMSMANAGER_MEMORY_ERROR;
                 return l_ret;
             }
-            if (m__KMSIntObject.Hash(m__user_password_id, algorithm.SHA_1, i__new_password_user, m__pph_user_prim) < 0)
+            if (m__KMSIntObject.Hash(m__user_password_id, algorithm.SHA1, i__new_password_user, m__pph_user_prim) < 0)
             {
                 l_ret = CSTClass.KMSMANAGER_CIPHER_ERROR;
                 return l_ret;
             }
-            if (m__KMSIntObject.Read(m__pph_user_prim, InfoType.KEY, ref l__pph_user_priv) < 0)
+            if (m__KMSIntObject.Read(m__pph_user_prim, InfoType.DATA, ref l__pph_user_priv) < 0)
             {
                 l_ret = CSTClass.KMSMANAGER_HASH_ERROR;
                 return l_ret;
@@ -191,17 +191,17 @@ namespace KMS_Manager
             }
             Buffer.BlockCopy(l_pph_user_priv_beg, 0, l_password_plus_pph_user_priv, 0, 32);
             Buffer.BlockCopy(l_add_in_end, 0, l_password_plus_pph_user_priv, 32, 16);
-            if (m__KMSIntObject.Write(m__pph_user_prim, InfoType.KEY, l_password_plus_pph_user_priv) < 0)
+            if (m__KMSIntObject.Write(m__pph_user_prim, InfoType.DATA, l_password_plus_pph_user_priv) < 0)
             {
                 l_ret = CSTClass.KMSMANAGER_WRITE_ERROR;
                 return l_ret;
             }
-            if (m__KMSIntObject.Store(m__priv_user_id, m__pph_user_prim, algorithm.AES_CBC) < 0)
+            if (m__KMSIntObject.Store(m__priv_user_id, m__pph_user_prim, algorithm.AES_256) < 0)
             {
                 l_ret = CSTClass.KMSMANAGER_STORE_ERROR;
                 return l_ret;
             }
-            if (m__KMSIntObject.Load(CSTClass.ID_PUB_WRITE, CSTClass.NULL, algorithm.NON_CIPHERED) < 0)
+            if (m__KMSIntObject.Load(CSTClass.ID_PUB_WRITE, CSTClass.NULL, algorithm.NONE) < 0)
             {
                 l_ret = CSTClass.KMSMANAGER_AUTHENTICATION_FAILED;
                 return l_ret;
@@ -242,7 +242,7 @@ namespace KMS_Manager
                     return l_ret;
                 }
             }
-            if (m__KMSIntObject.Load(CSTClass.ID_PUB_WRITE, CSTClass.NULL, algorithm.NON_CIPHERED) < 0)
+            if (m__KMSIntObject.Load(CSTClass.ID_PUB_WRITE, CSTClass.NULL, algorithm.NONE) < 0)
             {
                 l_ret = CSTClass.KMSMANAGER_AUTHENTICATION_FAILED;
                 return l_ret;

@@ -168,9 +168,9 @@ namespace KMS_Manager
                 o__data_id  = CSTClass.ID_DESF_AES_FILE_OLD;
                 return l__ret;
             }
-            else if(i__data_type == data_type.DESF_DES3_CARD_DEFAULT)
+            else if(i__data_type == data_type.DESF_AES_CARD_DEFAULT)
             {
-                o__data_id  = CSTClass.ID_DESF_DES3_CARD_DEFAULT;
+                o__data_id  = CSTClass.ID_DESF_AES_CARD_DEFAULT;
                 return l__ret;
             }
             else if(i__data_type == data_type.DESF_AES_APPLI_DEFAULT)
@@ -237,7 +237,7 @@ namespace KMS_Manager
                 return l__ret;
             }
 
-            if(m__KMSIntObject.Load(i__pub_write, CSTClass.NULL, algorithm.NON_CIPHERED)<0)
+            if(m__KMSIntObject.Load(i__pub_write, CSTClass.NULL, algorithm.NONE)<0)
             {
                 l__ret = CSTClass.KMSMANAGER_LOAD_ERROR;
                 return l__ret;
@@ -257,8 +257,8 @@ namespace KMS_Manager
                 l__ret = CSTClass.KMSMANAGER_CHECK_ZONE_FAILED;
                 return l__ret;
             }
-            m__KMSIntObject.Load(l_data_id, CSTClass.NULL, algorithm.NON_CIPHERED);
-            m__KMSIntObject.Read(l_data_id, InfoType.KEY, ref o__data);
+            m__KMSIntObject.Load(l_data_id, CSTClass.NULL, algorithm.NONE);
+            m__KMSIntObject.Read(l_data_id, InfoType.DATA, ref o__data);
 
             return l__ret;
         }
@@ -281,22 +281,22 @@ namespace KMS_Manager
                 return l__ret;
             }
 
-            if(m__KMSIntObject.Write(l_data_id, InfoType.PASSWORD, CSTClass.StrToByteArray("NOT_SET"))<0)
+            if(m__KMSIntObject.Write(l_data_id, InfoType.TYPE, CSTClass.StrToByteArray("NOT_SET"))<0)
             {
                 l__ret = CSTClass.KMSMANAGER_CHECK_ZONE_FAILED;
                 return l__ret;
             }
-            if(m__KMSIntObject.Write(l_data_id, InfoType.KEY, i__data)<0)
+            if(m__KMSIntObject.Write(l_data_id, InfoType.DATA, i__data)<0)
             {
                 l__ret = CSTClass.KMSMANAGER_CHECK_ZONE_FAILED;
                 return l__ret;
             }
-            if(m__KMSIntObject.Write(l_data_id, InfoType.AUXILIARY_DATA, BitConverter.GetBytes(CSTClass.ZONE3))<0)
+            if(m__KMSIntObject.Write(l_data_id, InfoType.ZONE, BitConverter.GetBytes(CSTClass.ZONE3))<0)
             {
                 l__ret = CSTClass.KMSMANAGER_CHECK_ZONE_FAILED;
                 return l__ret;
             }
-            if(m__KMSIntObject.Store(l_data_id, CSTClass.NULL, algorithm.NON_CIPHERED)<0)
+            if(m__KMSIntObject.Store(l_data_id, CSTClass.NULL, algorithm.NONE)<0)
             {
                 l__ret = CSTClass.KMSMANAGER_CHECK_ZONE_FAILED;
                 return l__ret;

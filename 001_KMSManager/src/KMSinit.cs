@@ -55,13 +55,13 @@ namespace KMS_Manager
 
             if (m__security_level == 10)
             {
-                m__store_algo = KMS_Service.algorithm.AES_CCM128;
+                m__store_algo = KMS_Service.algorithm.AES_256;
                 m__store = KMS_Service.algorithm.RSA2048;
             }
             else if (m__security_level == 0)
             {
-                m__store_algo = KMS_Service.algorithm.NO_ALGORITHM;
-                m__store = KMS_Service.algorithm.NO_ALGORITHM;
+                m__store_algo = KMS_Service.algorithm.NONE;
+                m__store = KMS_Service.algorithm.NONE;
             }
             else
             {
@@ -69,12 +69,12 @@ namespace KMS_Manager
                 return lret;
             }
 
-            if (m__KMSIntObject.Write(CSTClass.ID_SECURITY_LEVEL, KMS_Service.InfoType.LABEL, CSTClass.StrToByteArray("NOT_SET")) < 0)
+            if (m__KMSIntObject.Write(CSTClass.ID_SECURITY_LEVEL, KMS_Service.InfoType.TYPE, CSTClass.StrToByteArray("NOT_SET")) < 0)
             {
                 lret = CSTClass.KMSMANAGER_WRITE_ERROR;
                 return lret;
             }
-            if (m__KMSIntObject.Write(CSTClass.ID_SECURITY_LEVEL, KMS_Service.InfoType.VALUE, BitConverter.GetBytes(this.m__security_level)) < 0)
+            if (m__KMSIntObject.Write(CSTClass.ID_SECURITY_LEVEL, KMS_Service.InfoType.DATA, BitConverter.GetBytes(this.m__security_level)) < 0)
             {
                 lret = CSTClass.KMSMANAGER_WRITE_ERROR;
                 return lret;
@@ -84,17 +84,17 @@ namespace KMS_Manager
                 lret = CSTClass.KMSMANAGER_WRITE_ERROR;
                 return lret;
             }
-            if (m__KMSIntObject.Store(CSTClass.ID_SECURITY_LEVEL, CSTClass.NULL, KMS_Service.algorithm.NO_ALGORITHM) < 0)
+            if (m__KMSIntObject.Store(CSTClass.ID_SECURITY_LEVEL, CSTClass.NULL, KMS_Service.algorithm.NONE) < 0)
             {
                 lret = CSTClass.KMSMANAGER_STORE_ERROR;
                 return lret;
             }
-            if (m__KMSIntObject.Write(CSTClass.ID_KMS_MANAGER_VERSION, KMS_Service.InfoType.LABEL, CSTClass.StrToByteArray("NOT_SET")) < 0)
+            if (m__KMSIntObject.Write(CSTClass.ID_KMS_MANAGER_VERSION, KMS_Service.InfoType.TYPE, CSTClass.StrToByteArray("NOT_SET")) < 0)
             {
                 lret = CSTClass.KMSMANAGER_WRITE_ERROR;
                 return lret;
             }
-            if (m__KMSIntObject.Write(CSTClass.ID_KMS_MANAGER_VERSION, KMS_Service.InfoType.VALUE, CSTClass.StrToByteArray(m__kms_manger_version)) < 0)
+            if (m__KMSIntObject.Write(CSTClass.ID_KMS_MANAGER_VERSION, KMS_Service.InfoType.DATA, CSTClass.StrToByteArray(m__kms_manger_version)) < 0)
             {
                 lret = CSTClass.KMSMANAGER_WRITE_ERROR;
                 return lret;
@@ -104,22 +104,22 @@ namespace KMS_Manager
                 lret = CSTClass.KMSMANAGER_WRITE_ERROR;
                 return lret;
             }
-            if (m__KMSIntObject.Store(CSTClass.ID_KMS_MANAGER_VERSION, CSTClass.NULL, KMS_Service.algorithm.NO_ALGORITHM) < 0)
+            if (m__KMSIntObject.Store(CSTClass.ID_KMS_MANAGER_VERSION, CSTClass.NULL, KMS_Service.algorithm.NONE) < 0)
             {
                 lret = CSTClass.KMSMANAGER_STORE_ERROR;
                 return lret;
             }
-            if (m__KMSIntObject.Write(CSTClass.ID_MEMS_ADMIN_PASSWORD, KMS_Service.InfoType.LABEL, CSTClass.StrToByteArray("NOT_SET")) < 0)
+            if (m__KMSIntObject.Write(CSTClass.ID_MEMS_ADMIN_PASSWORD, KMS_Service.InfoType.TYPE, CSTClass.StrToByteArray("NOT_SET")) < 0)
             {
                 lret = CSTClass.KMSMANAGER_WRITE_ERROR;
                 return lret;
             }
-            if (m__KMSIntObject.Write(CSTClass.ID_MEMS_ADMIN_PASSWORD, KMS_Service.InfoType.VALUE, i__password) < 0)
+            if (m__KMSIntObject.Write(CSTClass.ID_MEMS_ADMIN_PASSWORD, KMS_Service.InfoType.DATA, i__password) < 0)
             {
                 lret = CSTClass.KMSMANAGER_WRITE_ERROR;
                 return lret;
             }
-            if (m__KMSIntObject.Write(CSTClass.ID_PPH_ADMIN_PRIM, KMS_Service.InfoType.LABEL, CSTClass.StrToByteArray("AES_KEY")) < 0)
+            if (m__KMSIntObject.Write(CSTClass.ID_PPH_ADMIN_PRIM, KMS_Service.InfoType.TYPE, CSTClass.StrToByteArray("AES_KEY")) < 0)
             {
                 lret = CSTClass.KMSMANAGER_WRITE_ERROR;
                 return lret;
@@ -130,7 +130,7 @@ namespace KMS_Manager
                 return lret;
             }
             byte[] lsub_key = new byte[20];
-            if (m__KMSIntObject.Read(CSTClass.ID_PPH_ADMIN_PRIM, KMS_Service.InfoType.VALUE, ref lsub_key) < 0)
+            if (m__KMSIntObject.Read(CSTClass.ID_PPH_ADMIN_PRIM, KMS_Service.InfoType.DATA, ref lsub_key) < 0)
             {
                 lret = CSTClass.KMSMANAGER_HASH_ERROR;
                 return lret;
@@ -157,7 +157,7 @@ namespace KMS_Manager
             Buffer.BlockCopy(lkey32, 0, lkey, 0, 32);
             Buffer.BlockCopy(lkey16, 0, lkey, 32, 16);
 
-            if (m__KMSIntObject.Write(CSTClass.ID_PPH_ADMIN_PRIM, KMS_Service.InfoType.VALUE, lkey) < 0)
+            if (m__KMSIntObject.Write(CSTClass.ID_PPH_ADMIN_PRIM, KMS_Service.InfoType.DATA, lkey) < 0)
             {
                 lret = CSTClass.KMSMANAGER_WRITE_ERROR;
                 return lret;
@@ -177,22 +177,22 @@ namespace KMS_Manager
                 lret = CSTClass.KMSMANAGER_WRITE_ERROR;
                 return lret;
             }
-            if (m__KMSIntObject.Store(CSTClass.ID_PRIV_ADMIN, CSTClass.ID_PPH_ADMIN_PRIM, KMS_Service.algorithm.AES_CCM128) < 0)
+            if (m__KMSIntObject.Store(CSTClass.ID_PRIV_ADMIN, CSTClass.ID_PPH_ADMIN_PRIM, KMS_Service.algorithm.AES_256) < 0)
             {
                 lret = CSTClass.KMSMANAGER_STORE_ERROR;
                 return lret;
             }
-            if (m__KMSIntObject.Store(CSTClass.ID_PUB_ADMIN, CSTClass.NULL, KMS_Service.algorithm.NO_ALGORITHM) < 0)
+            if (m__KMSIntObject.Store(CSTClass.ID_PUB_ADMIN, CSTClass.NULL, KMS_Service.algorithm.NONE) < 0)
             {
                 lret = CSTClass.KMSMANAGER_STORE_ERROR;
                 return lret;
             }
-            if (m__KMSIntObject.Generate(CSTClass.ID_PPH_READ, KMS_Service.algorithm.AES_CCM128, 256) < 0)
+            if (m__KMSIntObject.Generate(CSTClass.ID_PPH_READ, KMS_Service.algorithm.AES_256, 256) < 0)
             {
                 lret = CSTClass.KMSMANAGER_CIPHER_ERROR;
                 return lret;
             }
-            if (m__KMSIntObject.Generate(CSTClass.ID_PPH_WRITE, KMS_Service.algorithm.AES_CCM128, 256) < 0)
+            if (m__KMSIntObject.Generate(CSTClass.ID_PPH_WRITE, KMS_Service.algorithm.AES_256, 256) < 0)
             {
                 lret = CSTClass.KMSMANAGER_CIPHER_ERROR;
                 return lret;
@@ -247,12 +247,12 @@ namespace KMS_Manager
                 lret = CSTClass.KMSMANAGER_WRITE_ERROR;
                 return lret;
             }
-            if (m__KMSIntObject.Store(CSTClass.ID_PUB_READ, CSTClass.NULL, KMS_Service.algorithm.NO_ALGORITHM) < 0)
+            if (m__KMSIntObject.Store(CSTClass.ID_PUB_READ, CSTClass.NULL, KMS_Service.algorithm.NONE) < 0)
             {
                 lret = CSTClass.KMSMANAGER_STORE_ERROR;
                 return lret;
             }
-            if (m__KMSIntObject.Store(CSTClass.ID_PUB_WRITE, CSTClass.NULL, KMS_Service.algorithm.NO_ALGORITHM) < 0)
+            if (m__KMSIntObject.Store(CSTClass.ID_PUB_WRITE, CSTClass.NULL, KMS_Service.algorithm.NONE) < 0)
             {
                 lret = CSTClass.KMSMANAGER_STORE_ERROR;
                 return lret;
@@ -294,7 +294,7 @@ namespace KMS_Manager
                 lret = CSTClass.KMSMANAGER_AUTHENTICATION_FAILED;
                 return lret;
             }
-            if (m__KMSIntObject.Load(CSTClass.ID_PUB_WRITE, CSTClass.NULL, KMS_Service.algorithm.NO_ALGORITHM) < 0)
+            if (m__KMSIntObject.Load(CSTClass.ID_PUB_WRITE, CSTClass.NULL, KMS_Service.algorithm.NONE) < 0)
             {
                 lret = CSTClass.KMSMANAGER_AUTHENTICATION_FAILED;
                 lKMSMAdmin.Clear();
@@ -306,7 +306,7 @@ namespace KMS_Manager
                 lKMSMAdmin.Clear();
                 return lret;
             }
-            if (m__KMSIntObject.Load(CSTClass.ID_PUB_READ, CSTClass.NULL, KMS_Service.algorithm.NO_ALGORITHM) < 0)
+            if (m__KMSIntObject.Load(CSTClass.ID_PUB_READ, CSTClass.NULL, KMS_Service.algorithm.NONE) < 0)
             {
                 lret = CSTClass.KMSMANAGER_LOAD_ERROR;
                 lKMSMAdmin.Clear();
@@ -774,12 +774,12 @@ namespace KMS_Manager
         private int WriteKey(UInt32 i__KeyId, byte[] i__KeyValue)
         {
             int lret = 0;
-            if (m__KMSIntObject.Write(i__KeyId, KMS_Service.InfoType.LABEL, CSTClass.StrToByteArray("NOT_SET")) < 0)
+            if (m__KMSIntObject.Write(i__KeyId, KMS_Service.InfoType.TYPE, CSTClass.StrToByteArray("NOT_SET")) < 0)
             {
                 lret = CSTClass.KMSMANAGER_CHECK_ZONE_FAILED;
                 return lret;
             }
-            if (m__KMSIntObject.Write(i__KeyId, KMS_Service.InfoType.VALUE, i__KeyValue) < 0)
+            if (m__KMSIntObject.Write(i__KeyId, KMS_Service.InfoType.DATA, i__KeyValue) < 0)
             {
                 lret = CSTClass.KMSMANAGER_CHECK_ZONE_FAILED;
                 return lret;
@@ -789,7 +789,7 @@ namespace KMS_Manager
                 lret = CSTClass.KMSMANAGER_CHECK_ZONE_FAILED;
                 return lret;
             }
-            if (m__KMSIntObject.Store(i__KeyId, CSTClass.NULL, KMS_Service.algorithm.NO_ALGORITHM) < 0)
+            if (m__KMSIntObject.Store(i__KeyId, CSTClass.NULL, KMS_Service.algorithm.NONE) < 0)
             {
                 lret = CSTClass.KMSMANAGER_CHECK_ZONE_FAILED;
                 return lret;
