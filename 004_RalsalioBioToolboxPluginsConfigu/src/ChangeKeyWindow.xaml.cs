@@ -3,7 +3,6 @@ using System.Windows.Controls;
 using System.Windows.Media.Animation;
 using System.Resources;
 using System.Windows.Threading;
-using Ralsalio.BioToolbox.NortaVia.Exceptions;
 using Ralsalio.BioToolbox.PluginInterfaces;
 
 namespace Ralsalio.BioToolbox.Plugins.ConfigurationPlugin

@@ -190,7 +190,7 @@ namespace Ralsalio.BioToolbox.Plugins.ConfigurationPlugin
                 if (mConfigurationPlugin.SetDeviceConfiguration(configDevice, newConfig))
                 {
                     result += mResourceManager.GetString("SUCCESS");
-                    mConfigurationPlugin.Result(EnumLogLevel.Info, result);
+                    mConfigurationPlugin.Result(EnumLogLevel.INFO, result);
                     // The reboot happens before the configuration is read back. The refreshed
                     // device list therefore reflects the state after the reboot attempt, whether
                     // or not it succeeded. The local list is kept, so the edits shown stay as they
@@ -203,13 +203,13 @@ namespace Ralsalio.BioToolbox.Plugins.ConfigurationPlugin
                 else
                 {
                     result += mResourceManager.GetString("FAILED");
-                    mConfigurationPlugin.Result(EnumLogLevel.Error, result);
+                    mConfigurationPlugin.Result(EnumLogLevel.ERROR, result);
                 }
             }
             else
             {
                 result += mResourceManager.GetString("NO_CONFIGURATIONUPDATE_REQUIRED");
-                mConfigurationPlugin.Result(EnumLogLevel.Info, result);
+                mConfigurationPlugin.Result(EnumLogLevel.INFO, result);
             }
         }
 
@@ -235,13 +235,13 @@ namespace Ralsalio.BioToolbox.Plugins.ConfigurationPlugin
                 if (keyAttributes.value == value)
                 {
                     result += mResourceManager.GetString("SUCCESS");
-                    mConfigurationPlugin.Result(EnumLogLevel.Info, result);
+                    mConfigurationPlugin.Result(EnumLogLevel.INFO, result);
 
                 }
                 else
                 {
                     result += mResourceManager.GetString("FAILED");
-                    mConfigurationPlugin.Result(EnumLogLevel.Error, result);
+                    mConfigurationPlugin.Result(EnumLogLevel.ERROR, result);
                 }
             }
             OnNewKeyValueNotification(key,mDeviceConfiguration,mLocalConfiguration);
@@ -278,12 +278,12 @@ namespace Ralsalio.BioToolbox.Plugins.ConfigurationPlugin
             if (mConfigurationPlugin.RebootDevice(device))
             {
                 result += mResourceManager.GetString("SUCCESS");
-                mConfigurationPlugin.Result(EnumLogLevel.Info, result);
+                mConfigurationPlugin.Result(EnumLogLevel.INFO, result);
             }
             else
             {
                 result += mResourceManager.GetString("FAILED");
-                mConfigurationPlugin.Result(EnumLogLevel.Error, result);
+                mConfigurationPlugin.Result(EnumLogLevel.ERROR, result);
             }
         }
 

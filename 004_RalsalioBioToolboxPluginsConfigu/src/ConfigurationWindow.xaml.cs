@@ -6,7 +6,6 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
 
-using Ralsalio.NortaVia.IML3;
 
 namespace Ralsalio.BioToolbox.Plugins.ConfigurationPlugin
 {

@@ -56,12 +56,12 @@ namespace Ralsalio.BioToolbox.Plugins.ConfigurationPlugin
                 if (mConfigurationPlugin.PingDevice(device))
                 {
                     result += mResourceManager.GetString("SUCCESS");
-                    mConfigurationPlugin.Result(EnumLogLevel.Info, result);
+                    mConfigurationPlugin.Result(EnumLogLevel.INFO, result);
                 }
                 else
                 {
                     result += mResourceManager.GetString("FAILED");
-                    mConfigurationPlugin.Result(EnumLogLevel.Error, result);
+                    mConfigurationPlugin.Result(EnumLogLevel.ERROR, result);
                 }
             }
             // Clears the caller's list itself, because mRalsalioDeviceList refers to the same list

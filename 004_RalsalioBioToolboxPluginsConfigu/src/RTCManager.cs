@@ -140,12 +140,12 @@ namespace Ralsalio.BioToolbox.Plugins.ConfigurationPlugin
                 if (mConfigurationPlugin.SetDeviceDateTime(rtc, dateTime))
                 {
                     result += mResourceManager.GetString("TEXT_DATETIME_CHANGED");
-                    errorLevel = EnumLogLevel.LOG_INFO;
+                    errorLevel = EnumLogLevel.INFO;
                 }
                 else
                 {
                     result += mResourceManager.GetString("TEXT_DATETIME_ERROR");
-                    errorLevel = EnumLogLevel.LOG_ERROR;
+                    errorLevel = EnumLogLevel.ERROR;
                 }
 
                 mConfigurationPlugin.Result(errorLevel, result);
@@ -187,7 +187,7 @@ namespace Ralsalio.BioToolbox.Plugins.ConfigurationPlugin
             if (currentTime == new DateTime())
             {
                 timeStr = mResourceManager.GetString("NO_TIME");
-                mConfigurationPlugin.Result(EnumLogLevel.LOG_ERROR, timeStr);
+                mConfigurationPlugin.Result(EnumLogLevel.ERROR, timeStr);
 
             }
             else

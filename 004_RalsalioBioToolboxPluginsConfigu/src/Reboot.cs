@@ -3,9 +3,7 @@ using System.Collections.Generic;
 using System.Resources;
 using System.Text;
 using Ralsalio.BioToolbox.NortaVia;
-using Ralsalio.BioToolbox.NortaVia.Attributes;
 using Ralsalio.BioToolbox.NortaVia.Interfaces;
-using Ralsalio.BioToolbox.NortaVia.Exceptions;
 using Ralsalio.BioToolbox.PluginInterfaces;
 using System.Windows;
 using System.Windows.Controls;
@@ -76,12 +74,12 @@ namespace Ralsalio.BioToolbox.Plugins.ConfigurationPlugin
                 if (result)
                 {
                     resultString += mResourceManager.GetString("SUCCESS");
-                    logresult = EnumLogLevel.LOGLEVEL_INFO;
+                    logresult = EnumLogLevel.INFO;
                 }
                 else
                 {
                     resultString += mResourceManager.GetString("FAILED");
-                    logresult = EnumLogLevel.LOGLEVEL_ERROR;
+                    logresult = EnumLogLevel.ERROR;
                 }
                 mConfigurationPlugin.Result(logresult, resultString);
             }

@@ -4,9 +4,7 @@ using System.Linq;
 using System.Resources;
 using System.Text;
 using Ralsalio.BioToolbox.NortaVia;
-using Ralsalio.BioToolbox.NortaVia.Attributes;
 using Ralsalio.BioToolbox.NortaVia.Interfaces;
-using Ralsalio.BioToolbox.NortaVia.Exceptions;
 using Ralsalio.BioToolbox.PluginInterfaces;
 using System.Windows;
 using System.Windows.Controls;
@@ -152,7 +150,7 @@ namespace Ralsalio.BioToolbox.Plugins.ConfigurationPlugin
                 if (result)
                 {
                     resultString += mResourceManager.GetString("SUCCESS");
-                    logresult = EnumLogLevel.LOGLEVEL_INFO;
+                    logresult = EnumLogLevel.INFO;
 
                     // Reboot only follows a successful update, and its result line is shown before
                     // the update's own result line.
@@ -164,7 +162,7 @@ namespace Ralsalio.BioToolbox.Plugins.ConfigurationPlugin
                 else 
                 {
                     resultString += mResourceManager.GetString("FAILED");
-                    logresult = EnumLogLevel.LOGLEVEL_ERROR;
+                    logresult = EnumLogLevel.ERROR;
                 }
 
                 mConfigurationPlugin.Result(logresult, resultString);
@@ -213,12 +211,12 @@ namespace Ralsalio.BioToolbox.Plugins.ConfigurationPlugin
             bool result = mConfigurationPlugin.RebootDevice(iRalsalioDevice);
             if (result)
             {
-                logresult = EnumLogLevel.LOGLEVEL_INFO;
+                logresult = EnumLogLevel.INFO;
                 resultString += mResourceManager.GetString("SUCCESS");
             }
             else
             {
-                logresult = EnumLogLevel.LOGLEVEL_ERROR;
+                logresult = EnumLogLevel.ERROR;
                 resultString += mResourceManager.GetString("FAILED");
             }
             mConfigurationPlugin.Result(logresult, resultString);
