@@ -22,7 +22,7 @@ namespace Ralsalio.BioToolbox.NortaVia.ValsaRenDevice
     private string mVersion = "";
     private string mSerialNumber = "";
 
-    /// <param name="timeout">Connection timeout in seconds</param>
+    /// <param name="timeout">Connection timeout in milliseconds</param>
     public MADevice(string ipAddress, Int16 port, Int16 timeout)
     {
       mIPAddress = ipAddress;
@@ -72,7 +72,7 @@ namespace Ralsalio.BioToolbox.NortaVia.ValsaRenDevice
     {
       mMATerminal.SetParam("IPADRESS", mIPAddress);
       mMATerminal.SetParam("PORTNUMBER", mPort.ToString());
-      if (mMATerminal.Ping(mTimeout * 1000) != ILVOK)
+      if (mMATerminal.Ping(mTimeout) != ILVOK)
       {
         throw new DeviceConnectionException("The terminal " + mIPAddress + ":" + mPort + " does not answer.");
       }

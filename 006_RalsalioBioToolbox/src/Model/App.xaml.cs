@@ -31,19 +31,19 @@ namespace Ralsalio.BioToolbox.Model
         private void Application_ChooseLanguage()
         {
             ///use the derfauld language in for the first use
-            if(Ralsalio.BioToolbox.Properties.Settings.Default.FIRST_RUN == true)
+            if(Ralsalio.BioToolbox.Model.Properties.Settings.Default.FIRST_RUN == true)
             {
                 // Upgrade runs before FIRST_RUN is cleared, carrying settings over from an earlier
                 // install.
-                Ralsalio.BioToolbox.Properties.Settings.Default.Upgrade();
-                Ralsalio.BioToolbox.Properties.Settings.Default.FIRST_RUN = false;
+                Ralsalio.BioToolbox.Model.Properties.Settings.Default.Upgrade();
+                Ralsalio.BioToolbox.Model.Properties.Settings.Default.FIRST_RUN = false;
                 // On first run the system UI language is stored, so later runs keep it even if the
                 // system language changes.
-                Ralsalio.BioToolbox.Properties.Settings.Default.LANGUAGE = System.Globalization.CultureInfo.CurrentUICulture;
-                Ralsalio.BioToolbox.Properties.Settings.Default.Save();
+                Ralsalio.BioToolbox.Model.Properties.Settings.Default.LANGUAGE = System.Globalization.CultureInfo.CurrentUICulture;
+                Ralsalio.BioToolbox.Model.Properties.Settings.Default.Save();
             }
 
-            System.Threading.Thread.CurrentThread.CurrentUICulture = Ralsalio.BioToolbox.Properties.Settings.Default.LANGUAGE;
+            System.Threading.Thread.CurrentThread.CurrentUICulture = Ralsalio.BioToolbox.Model.Properties.Settings.Default.LANGUAGE;
         }
 
         private void App_DispatcherUnhandledException(object sender, System.Windows.Threading.DispatcherUnhandledExceptionEventArgs e)
