@@ -11,20 +11,14 @@ namespace ACTIVE_MACILib
 {
     public interface MARecord
     {
-        void SetParam(string name, object value);
         void GetParam(string name, ref object value);
         void AddFinger(byte[] template, int index);
     }
 
-    /// <summary>A record of parameters and finger templates, given back as they were put in.</summary>
+    /// <summary>A record of finger templates, given back as they were put in.</summary>
     public class MARecordClass : MARecord
     {
         readonly Dictionary<string, object> mParams = new Dictionary<string, object>();
-
-        public void SetParam(string name, object value)
-        {
-            mParams[name] = value;
-        }
 
         public void GetParam(string name, ref object value)
         {
