@@ -5,9 +5,6 @@ using KMS_Manager;
 using KMSServer;
 using Xunit;
 
-// The KMS stand-in under Mono is sensitive to the timing of many sessions opened at once.
-[assembly: CollectionBehavior(DisableTestParallelization = true)]
-
 namespace Security.Tests
 {
     /// <summary>Hosts the KMS stand-in in the test process at the address KMSdll calls.</summary>

@@ -47,6 +47,8 @@ namespace KMSServer
         /// connects when a channel is created, and Mono's listener reads one connection's preamble before
         /// it accepts the next, so a channel created and never used would stop every later caller: the
         /// public port therefore relays each connection to the host only once its caller sends something.
+        /// Mono's listener also stops accepting after a session's connection is dropped, which happens
+        /// whenever a caller's KMSdll is collected: the relay keeps the host side of each one open.
         /// </summary>
         public static ServiceHost Open(string address)
         {
@@ -87,6 +89,8 @@ namespace KMSServer
             new Thread(i_Start) { IsBackground = true }.Start();
         }
 
+        static readonly List<TcpClient> s_Held = new List<TcpClient>();
+
         static void Relay(TcpClient i_Caller, int i_InnerPort)
         {
             using (i_Caller)
@@ -97,13 +101,15 @@ namespace KMSServer
                 {
                     return;
                 }
-                using (TcpClient l_Inner = new TcpClient("127.0.0.1", i_InnerPort))
+                TcpClient l_Inner = new TcpClient("127.0.0.1", i_InnerPort);
+                lock (s_Held)
                 {
-                    NetworkStream l_Host = l_Inner.GetStream();
-                    l_Host.Write(l_First, 0, 1);
-                    Background(() => Copy(l_Host, l_Caller));
-                    Copy(l_Caller, l_Host);
+                    s_Held.Add(l_Inner);
                 }
+                NetworkStream l_Host = l_Inner.GetStream();
+                l_Host.Write(l_First, 0, 1);
+                Background(() => Copy(l_Host, l_Caller));
+                Copy(l_Caller, l_Host);
             }
         }
 
