@@ -30,7 +30,7 @@ namespace Security.Tests
     public abstract class KMSJobs
     {
         // CSTClass is internal to KMS_Manager: its result codes as a caller sees them.
-        const int AUTHENTICATION_FAILED = -3, DELETE_FAILED = -12, INVALID_INDEX = -15, INVALID_SECURITY_LEVEL = -16;
+        const int AUTHENTICATION_FAILED = -3, LOAD_ERROR = -5, DELETE_FAILED = -12, INVALID_INDEX = -17, INVALID_SECURITY_LEVEL = -16;
         protected static readonly byte[] AdminPassword = Encoding.ASCII.GetBytes("admin-pass");
         readonly KMSServerFixture m_Server;
 
@@ -75,6 +75,10 @@ namespace Security.Tests
             init.InitKMS(5);
             Assert.Equal(INVALID_SECURITY_LEVEL, init.GenerateKMS(AdminPassword));
             BuildTree();
+
+            KMSinit later = new KMSinit();
+            later.InitKMS(Level);
+            Assert.Equal(0, later.InitDefaultKey(AdminPassword));
         }
 
         [Fact]
@@ -132,6 +136,8 @@ namespace Security.Tests
                 Assert.Equal(0, admin.ReadData(type, 0, ref read));
                 Assert.Equal(written, read);
             }
+            byte[] never = new byte[4];
+            Assert.Equal(LOAD_ERROR, admin.ReadData(data_type.DESF_AES_APPLI_OLD, 0, ref never));
         }
 
         [Fact]
@@ -187,6 +193,15 @@ namespace Security.Tests
             Assert.Equal(0, client.Read(99000001, 1, ref read));
             Assert.Equal(value, read);
             Assert.True(client.Read(99000002, 1, ref read) < 0);
+        }
+
+        [Fact]
+        public void DisposedServiceClientClosesItsChannel()
+        {
+            KMS_Service.KMSdll kms = new KMS_Service.KMSdll();
+            Assert.Equal(0, kms.Write(99000003, KMS_Service.InfoType.DATA, new byte[] { 1 }));
+            kms.Dispose();
+            Assert.ThrowsAny<ObjectDisposedException>(() => kms.Write(99000003, KMS_Service.InfoType.DATA, new byte[] { 2 }));
         }
     }
 }

@@ -196,7 +196,7 @@ namespace KMS_Manager
         public static int KMSMANAGER_LOCK_ZONE_FAILED = -14;
         public static int KMSMANAGER_MOVE_ERROR = -15;
         public static int KMSMANAGER_INVALID_SECURITY_LEVEL = -16;
-        public static int KMSMANAGER_INVALID_INDEX = -15;
+        public static int KMSMANAGER_INVALID_INDEX = -17;
 
         /**
         * NAME :   uint CST_NULL 

@@ -155,6 +155,8 @@ namespace KMS_Manager
         {
             Int32 iRetVal         = CSTClass.KMSMANAGER_AUTHENTICATION_SUCCESS; // successfull authentication.
 
+            this.m__authenticate  = false;
+
             // Save string "NOT_SET" in the key that contains the PIN.
             if (this.m__KMSIntObject.Write(this.m__admin_password_id, KMS_Service.InfoType.TYPE, CSTClass.StrToByteArray("NOT_SET")) < 0)
             {
@@ -380,15 +382,15 @@ namespace KMS_Manager
                 return iRetVal;
             }
 
-            // Load the master public key for write.
-            if (this.m__KMSIntObject.Load(CSTClass.ID_PUB_WRITE, CSTClass.NULL, KMS_Service.algorithm.NONE) < 0)
+            // Load administrator's private key for zone 1.
+            if (this.m__KMSIntObject.Load(CSTClass.ID_PRIV_WRITE, this.m__pph_write_id, this.m__store_algo) < 0)
             {
                 iRetVal = CSTClass.KMSMANAGER_AUTHENTICATION_FAILED; // error When loading the key, the algorithm for the key and data cyphering was not the same.
                 return iRetVal;
             }
 
-            // Sign zone 1 with master public key for write.
-            if (this.m__KMSIntObject.SignZone(CSTClass.ZONE1, this.m__store, CSTClass.ID_PUB_WRITE) < 0)
+            // Sign zone 1 with administrator's private key for zone 1.
+            if (this.m__KMSIntObject.SignZone(CSTClass.ZONE1, this.m__store, CSTClass.ID_PRIV_WRITE) < 0)
             {
                 iRetVal = CSTClass.KMSMANAGER_SIGN_FAILED; // error The algorithm for cyphering the keys was not correct.
                 return iRetVal;
@@ -611,7 +613,7 @@ namespace KMS_Manager
             }
 
             // Save string "NOT_SET" in the key that contains the new administrator's PIN.
-            if (this.m__KMSIntObject.Write(uiMemPasswdAdmin, KMS_Service.InfoType.DATA, CSTClass.StrToByteArray("NOT_SET")) < 0)
+            if (this.m__KMSIntObject.Write(uiMemPasswdAdmin, KMS_Service.InfoType.TYPE, CSTClass.StrToByteArray("NOT_SET")) < 0)
             {
                 iRetVal = CSTClass.KMSMANAGER_WRITE_ERROR; // error New administrator's key initialisation failed.
                 return iRetVal;

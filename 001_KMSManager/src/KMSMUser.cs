@@ -69,6 +69,7 @@ namespace KMS_Manager
             byte[] l_add_in_end = new Byte[16];
             int l_ret = CSTClass.KMSMANAGER_AUTHENTICATION_SUCCESS;
 
+            m__authenticate = false;
             if (m__KMSIntObject.Write(m__user_password_id, InfoType.TYPE, CSTClass.StrToByteArray("NOT_SET")) < 0)
             {
                 l_ret = CSTClass.KMSMANAGER_WRITE_ERROR;

@@ -257,8 +257,16 @@ namespace KMS_Manager
                 l__ret = CSTClass.KMSMANAGER_CHECK_ZONE_FAILED;
                 return l__ret;
             }
-            m__KMSIntObject.Load(l_data_id, CSTClass.NULL, algorithm.NONE);
-            m__KMSIntObject.Read(l_data_id, InfoType.DATA, ref o__data);
+            if(m__KMSIntObject.Load(l_data_id, CSTClass.NULL, algorithm.NONE)<0)
+            {
+                l__ret = CSTClass.KMSMANAGER_LOAD_ERROR;
+                return l__ret;
+            }
+            if(m__KMSIntObject.Read(l_data_id, InfoType.DATA, ref o__data)<0)
+            {
+                l__ret = CSTClass.KMSMANAGER_READ_ERROR;
+                return l__ret;
+            }
 
             return l__ret;
         }
@@ -283,22 +291,22 @@ namespace KMS_Manager
 
             if(m__KMSIntObject.Write(l_data_id, InfoType.TYPE, CSTClass.StrToByteArray("NOT_SET"))<0)
             {
-                l__ret = CSTClass.KMSMANAGER_CHECK_ZONE_FAILED;
+                l__ret = CSTClass.KMSMANAGER_WRITE_ERROR;
                 return l__ret;
             }
             if(m__KMSIntObject.Write(l_data_id, InfoType.DATA, i__data)<0)
             {
-                l__ret = CSTClass.KMSMANAGER_CHECK_ZONE_FAILED;
+                l__ret = CSTClass.KMSMANAGER_WRITE_ERROR;
                 return l__ret;
             }
             if(m__KMSIntObject.Write(l_data_id, InfoType.ZONE, BitConverter.GetBytes(CSTClass.ZONE3))<0)
             {
-                l__ret = CSTClass.KMSMANAGER_CHECK_ZONE_FAILED;
+                l__ret = CSTClass.KMSMANAGER_WRITE_ERROR;
                 return l__ret;
             }
             if(m__KMSIntObject.Store(l_data_id, CSTClass.NULL, algorithm.NONE)<0)
             {
-                l__ret = CSTClass.KMSMANAGER_CHECK_ZONE_FAILED;
+                l__ret = CSTClass.KMSMANAGER_STORE_ERROR;
                 return l__ret;
             }
             if(m__KMSIntObject.SignZone(CSTClass.ZONE3, i__lock_algo, i__priv_write_admin)<0)

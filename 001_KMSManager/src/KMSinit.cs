@@ -23,6 +23,8 @@ namespace KMS_Manager
         {
             m__KMSIntObject =  new KMS_Service.KMSdll();
             m__security_level = i__security_level;
+            m__store_algo = (i__security_level == 10) ? KMS_Service.algorithm.AES_256 : KMS_Service.algorithm.NONE;
+            m__store = (i__security_level == 10) ? KMS_Service.algorithm.RSA2048 : KMS_Service.algorithm.NONE;
         }
 
         ///<summary>
@@ -776,22 +778,22 @@ namespace KMS_Manager
             int lret = 0;
             if (m__KMSIntObject.Write(i__KeyId, KMS_Service.InfoType.TYPE, CSTClass.StrToByteArray("NOT_SET")) < 0)
             {
-                lret = CSTClass.KMSMANAGER_CHECK_ZONE_FAILED;
+                lret = CSTClass.KMSMANAGER_WRITE_ERROR;
                 return lret;
             }
             if (m__KMSIntObject.Write(i__KeyId, KMS_Service.InfoType.DATA, i__KeyValue) < 0)
             {
-                lret = CSTClass.KMSMANAGER_CHECK_ZONE_FAILED;
+                lret = CSTClass.KMSMANAGER_WRITE_ERROR;
                 return lret;
             }
             if (m__KMSIntObject.Write(i__KeyId, KMS_Service.InfoType.ZONE, BitConverter.GetBytes(CSTClass.ZONE3)) < 0)
             {
-                lret = CSTClass.KMSMANAGER_CHECK_ZONE_FAILED;
+                lret = CSTClass.KMSMANAGER_WRITE_ERROR;
                 return lret;
             }
             if (m__KMSIntObject.Store(i__KeyId, CSTClass.NULL, KMS_Service.algorithm.NONE) < 0)
             {
-                lret = CSTClass.KMSMANAGER_CHECK_ZONE_FAILED;
+                lret = CSTClass.KMSMANAGER_STORE_ERROR;
                 return lret;
             }
             return lret;

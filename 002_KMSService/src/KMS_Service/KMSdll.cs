@@ -7,7 +7,7 @@ namespace KMS_Service
 {
 	[ComVisible(true)]
 	[Guid("24A4FD45-68AF-4163-95D9-3F6DD524FD95")]
-	public class KMSdll : KMSdllInterface
+	public class KMSdll : KMSdllInterface, IDisposable
 	{
 		KMSInterface m_proxy;
 		string endPointAddr = "";
@@ -31,6 +31,18 @@ namespace KMS_Service
             EndpointAddress ea = new EndpointAddress(endPointAddr);
             m_proxy = ChannelFactory<KMSInterface>.CreateChannel(b, ea);
         }
+
+		/// <summary>
+		/// Closes the channel to the service.
+		/// </summary>
+		public void Dispose()
+		{
+			IClientChannel channel = (IClientChannel)m_proxy;
+			if (channel.State == CommunicationState.Faulted)
+				channel.Abort();
+			else
+				channel.Close();
+		}
 
 		public int Load( UInt32 I_ObjectID, UInt32 I_KEY, algorithm Algo)
 		{		
