@@ -95,10 +95,11 @@ namespace Ralsalio.BioToolbox.Plugins.ConfigurationPlugin
             get { return _LocalKeyAttr; }
             set
             {
-                // Null is not supported: the subscription below would throw after the field has
-                // already been replaced.
+                // Null stands for a key missing from the local list and is shown as absent.
+                value = value ?? new ConfigurationKeyAttributes();
                 if (value != _LocalKeyAttr)
                 {
+                    _LocalKeyAttr.PropertyChanged -= new PropertyChangedEventHandler(LocalKeyAttrChanged);
                     _LocalKeyAttr = value;
                     _LocalKeyAttr.PropertyChanged += new PropertyChangedEventHandler(LocalKeyAttrChanged);
                     NotifyPropertyChanged("LocalKeyAttr");
@@ -115,8 +116,10 @@ namespace Ralsalio.BioToolbox.Plugins.ConfigurationPlugin
             get { return _RemoteKeyAttr; }
             set
             {
+                value = value ?? new ConfigurationKeyAttributes();
                 if (value != _RemoteKeyAttr)
                 {
+                    _RemoteKeyAttr.PropertyChanged -= new PropertyChangedEventHandler(RemoteKeyAttrChanged);
                     _RemoteKeyAttr = value;
                     _RemoteKeyAttr.PropertyChanged += new PropertyChangedEventHandler(RemoteKeyAttrChanged);
                     NotifyPropertyChanged("RemoteKeyAttr");

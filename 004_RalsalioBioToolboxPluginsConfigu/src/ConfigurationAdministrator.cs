@@ -161,8 +161,9 @@ namespace Ralsalio.BioToolbox.Plugins.ConfigurationPlugin
 
         /// <summary>
         /// Builds a delta of keys whose local value is set and differs from the device value. Keys
-        /// with IsValuePresent false, such as placeholders added by LoadLocalConfiguration, are
-        /// never sent. The string != operator compares values, not references.
+        /// with IsValuePresent false, such as placeholders added by LoadLocalConfiguration, and keys
+        /// deleted from the local list are never sent. The string != operator compares values, not
+        /// references.
         /// </summary>
         internal void SendNewConfig(bool reboot)
         {
@@ -177,7 +178,7 @@ namespace Ralsalio.BioToolbox.Plugins.ConfigurationPlugin
             {
                 configurationKeyAttributesDevice = mDeviceConfiguration[key] as ConfigurationKeyAttributes;
                 configurationKeyAttributesLocal = mLocalConfiguration[key] as ConfigurationKeyAttributes;
-                if(configurationKeyAttributesLocal.IsValuePresent && (configurationKeyAttributesDevice.value != configurationKeyAttributesLocal.value))
+                if(configurationKeyAttributesLocal != null && configurationKeyAttributesLocal.IsValuePresent && (configurationKeyAttributesDevice.value != configurationKeyAttributesLocal.value))
                 {
                         newConfig.Add(key, configurationKeyAttributesLocal.value);
                 }
@@ -248,8 +249,8 @@ namespace Ralsalio.BioToolbox.Plugins.ConfigurationPlugin
         }
 
         /// <summary>
-        /// Removes every local key that starts with path as a plain string prefix. For example,
-        /// "a.b" also removes "a.bc". Keys are collected first because a SortedList cannot be
+        /// Removes every local key that is path or lies under it. For example, "a/b" removes
+        /// "a/b/c" but not "a/bc/d". Keys are collected first because a SortedList cannot be
         /// changed while it is enumerated. Only the local list changes.
         /// </summary>
         internal void DeleteConfiguration(string path)
@@ -258,7 +259,7 @@ namespace Ralsalio.BioToolbox.Plugins.ConfigurationPlugin
             IDictionaryEnumerator enumerator = mLocalConfiguration.GetEnumerator();
             while (enumerator.MoveNext())
             {
-                if (enumerator.Key.ToString().StartsWith(path))
+                if ((enumerator.Key.ToString() + "/").StartsWith(path + "/"))
                     deleteKeys.Add(enumerator.Key);
             }
             foreach (object key in deleteKeys)

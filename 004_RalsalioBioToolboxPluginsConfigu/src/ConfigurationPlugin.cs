@@ -246,6 +246,8 @@ namespace Ralsalio.BioToolbox.Plugins.ConfigurationPlugin
         public void SaveConfigurationKeys(string fileName, SortedList configuration)
         {
             XmlTextWriter mXMLfileWriter = new XmlTextWriter(fileName, Encoding.UTF8);
+            try
+            {
 	        mXMLfileWriter.WriteStartDocument();
 	        mXMLfileWriter.WriteStartElement("CONFIGURATION");
 	        int nbconf = configuration.Count;
@@ -287,8 +289,11 @@ namespace Ralsalio.BioToolbox.Plugins.ConfigurationPlugin
 	        mXMLfileWriter.WriteEndElement();
 	        mXMLfileWriter.WriteEndElement();
 	        mXMLfileWriter.WriteEndDocument();
-	        // Close is skipped if a write throws, leaving the file handle open.
+            }
+            finally
+            {
 	        mXMLfileWriter.Close();
+            }
 
         }
 

@@ -142,7 +142,7 @@ namespace Ralsalio.BioToolbox.Plugins.ConfigurationPlugin
         }
       }
       // A key is highlighted when its two attribute sets differ; a key missing from the local list
-      // gives a null LocalKeyAttr.
+      // gives an empty LocalKeyAttr.
       enumerator = configuration.GetEnumerator();
       while (enumerator.MoveNext())
       {
@@ -158,8 +158,8 @@ namespace Ralsalio.BioToolbox.Plugins.ConfigurationPlugin
 
 
     /// <summary>
-    /// Lists the keys under the given "file/section" prefix. Only keys found in the local list are
-    /// shown; the Device column is null for those the device lacks. The name shown is the third
+    /// Lists the keys of the given "file/section". Only keys found in the local list are
+    /// shown; the Device column is empty for those the device lacks. The name shown is the third
     /// path part, e.g. "a/b/c" gives "c".
     /// </summary>
     private void DisplayKeys(SortedList configuration, SortedList localConfiguration, string path)
@@ -168,7 +168,7 @@ namespace Ralsalio.BioToolbox.Plugins.ConfigurationPlugin
       IDictionaryEnumerator enumerator = localConfiguration.GetEnumerator();
       while (enumerator.MoveNext())
       {
-        if (enumerator.Key.ToString().StartsWith(path))
+        if (enumerator.Key.ToString().StartsWith(path + "/"))
         {
           this.ConfigKeys.Add(new ConfigKey() { Name = enumerator.Key.ToString().Split('/')[2], RemoteKeyAttr = configuration[enumerator.Key] as ConfigurationKeyAttributes, LocalKeyAttr = localConfiguration[enumerator.Key] as ConfigurationKeyAttributes });
         }

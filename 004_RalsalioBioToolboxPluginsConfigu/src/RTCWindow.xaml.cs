@@ -102,8 +102,11 @@ namespace Ralsalio.BioToolbox.Plugins.ConfigurationPlugin
 
         private void modifyButton_Click(object sender, RoutedEventArgs e)
         {
-            // The cast throws if no date is selected in the calendar, since SelectedDate is then
-            // null.
+            if (monthCalendar.SelectedDate == null)
+            {
+                MessageBox.Show(mResourceManager.GetString("TEXT_DATETIME_ERROR"));
+                return;
+            }
             DateTime date = (DateTime) monthCalendar.SelectedDate;
 
             DateTime time;

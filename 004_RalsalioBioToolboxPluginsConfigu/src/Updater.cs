@@ -134,8 +134,8 @@ namespace Ralsalio.BioToolbox.Plugins.ConfigurationPlugin
         }
 
         /// <summary>
-        /// Runs on the window's dispatcher thread; any exception, including a failed cast to
-        /// IUpdateDevice, ends in a message box instead of escaping.
+        /// Runs on the update thread; any exception, including a failed cast to IUpdateDevice,
+        /// ends in a message box instead of escaping.
         /// </summary>
         private void UpdateProcessing()
         {
@@ -189,13 +189,8 @@ namespace Ralsalio.BioToolbox.Plugins.ConfigurationPlugin
             Thread thread = new Thread(
                 () =>
                 {
-                    // The new thread only posts the work back to the UI dispatcher and waits, so
-                    // UpdateProcessing itself still runs on the UI thread at Background priority.
-                    mUpdaterWindow.Dispatcher.Invoke(DispatcherPriority.Background, new Action(() =>
-                    {
-                        UpdateProcessing();
-                    }));
-
+                    // The windows pass result lines to their own dispatcher.
+                    UpdateProcessing();
                 });
             thread.Name = "UpdateThread";
             thread.Start();
