@@ -36,10 +36,14 @@ namespace Ralsalio.BioToolbox.Model
                 // Upgrade runs before FIRST_RUN is cleared, carrying settings over from an earlier
                 // install.
                 Ralsalio.BioToolbox.Model.Properties.Settings.Default.Upgrade();
-                Ralsalio.BioToolbox.Model.Properties.Settings.Default.FIRST_RUN = false;
                 // On first run the system UI language is stored, so later runs keep it even if the
-                // system language changes.
-                Ralsalio.BioToolbox.Model.Properties.Settings.Default.LANGUAGE = System.Globalization.CultureInfo.CurrentUICulture;
+                // system language changes. An upgrade carries FIRST_RUN false over with the
+                // earlier install's language, which is kept.
+                if (Ralsalio.BioToolbox.Model.Properties.Settings.Default.FIRST_RUN == true)
+                {
+                    Ralsalio.BioToolbox.Model.Properties.Settings.Default.LANGUAGE = System.Globalization.CultureInfo.CurrentUICulture;
+                }
+                Ralsalio.BioToolbox.Model.Properties.Settings.Default.FIRST_RUN = false;
                 Ralsalio.BioToolbox.Model.Properties.Settings.Default.Save();
             }
 

@@ -126,9 +126,18 @@ namespace Ralsalio.BioToolbox.Model
                 if (device.Connect())
                 {
                     Device dev = new Device(device);
-                    // AddDevice throws if the serial number is already listed. The catch below
-                    // then shows that message in a MessageBox.
-                    AddDevice(dev);
+                    // AddDevice throws if the serial number is already listed. The device is then
+                    // closed and unhooked, and the catch below shows that message in a MessageBox.
+                    try
+                    {
+                        AddDevice(dev);
+                    }
+                    catch
+                    {
+                        DettachObservableRalsalioDevice(device);
+                        device.Close();
+                        throw;
+                    }
                 }
                 else
                 {
@@ -438,9 +447,9 @@ namespace Ralsalio.BioToolbox.Model
                 {
                     if (!CheckVersion(coreDependency.Version, coreAssembly.GetName().Version))
                     {
-                        // In this message, the WAITING label is followed by the version found on
-                        // disk, and the ACTUAL label by the version the plugin references.
-                        mLog.Error(inProgressPlugin.GetName().Name + ";" + mResourceManager.GetString("VERSION_DEPENDENCY_ERROR") + ";" + coreDependency.Name + ";" + mResourceManager.GetString("WAITING_VERSION") + " " + coreAssembly.GetName().Version + ";" + mResourceManager.GetString("ACTUAL_VERSION") + " " + coreDependency.Version);
+                        // In this message, the WAITING label is followed by the version the plugin
+                        // references, and the ACTUAL label by the version found on disk.
+                        mLog.Error(inProgressPlugin.GetName().Name + ";" + mResourceManager.GetString("VERSION_DEPENDENCY_ERROR") + ";" + coreDependency.Name + ";" + mResourceManager.GetString("WAITING_VERSION") + " " + coreDependency.Version + ";" + mResourceManager.GetString("ACTUAL_VERSION") + " " + coreAssembly.GetName().Version);
                         pluginList[inProgressPlugin] = "KO";
                     }
                 }
@@ -494,13 +503,13 @@ namespace Ralsalio.BioToolbox.Model
                         }
                         else if (pluginDictionary[plugin] == "OK" && !CheckVersion(pluginDependency.Version, plugin.GetName().Version))
                         {
-                            mLog.Error(inProgressPlugin.GetName().Name + ";" + mResourceManager.GetString("VERSION_DEPENDENCY_ERROR") + ";" + pluginDependency.Name + ";" + mResourceManager.GetString("WAITING_VERSION") + " " + plugin.GetName().Version + ";" + mResourceManager.GetString("ACTUAL_VERSION") + " " + pluginDependency.Version);
+                            mLog.Error(inProgressPlugin.GetName().Name + ";" + mResourceManager.GetString("VERSION_DEPENDENCY_ERROR") + ";" + pluginDependency.Name + ";" + mResourceManager.GetString("WAITING_VERSION") + " " + pluginDependency.Version + ";" + mResourceManager.GetString("ACTUAL_VERSION") + " " + plugin.GetName().Version);
                             pluginDictionary[inProgressPlugin] = "KO";
                         }
                     }
                     else if (pluginDictionary[plugin] == "OK" && !CheckVersion(pluginDependency.Version, plugin.GetName().Version))
                     {
-                        mLog.Error(inProgressPlugin.GetName().Name + ";" + mResourceManager.GetString("VERSION_DEPENDENCY_ERROR") + ";" + pluginDependency.Name + ";" + mResourceManager.GetString("WAITING_VERSION") + " " + plugin.GetName().Version + ";" + mResourceManager.GetString("ACTUAL_VERSION") + " " + pluginDependency.Version);
+                        mLog.Error(inProgressPlugin.GetName().Name + ";" + mResourceManager.GetString("VERSION_DEPENDENCY_ERROR") + ";" + pluginDependency.Name + ";" + mResourceManager.GetString("WAITING_VERSION") + " " + pluginDependency.Version + ";" + mResourceManager.GetString("ACTUAL_VERSION") + " " + plugin.GetName().Version);
                         pluginDictionary[inProgressPlugin] = "KO";
                     }
                 }
@@ -614,6 +623,9 @@ namespace Ralsalio.BioToolbox.Model
             fileAppender.Name = appenderName;
             //on le désactive par défaut
             fileAppender.Threshold = Level.Off;
+            // ActivateOptions is what makes log4net apply File and AppendToFile: the file is
+            // opened once here, so every SpecificLog call adds to it.
+            fileAppender.ActivateOptions();
 
             IAppenderAttachable attacheable = LogManager.GetRepository().GetLogger("TelbeTix") as IAppenderAttachable;
             attacheable.AddAppender(fileAppender);
@@ -631,6 +643,7 @@ namespace Ralsalio.BioToolbox.Model
                 {
                     IAppenderAttachable attacheable = LogManager.GetRepository().GetLogger("TelbeTix") as IAppenderAttachable;
                     attacheable.RemoveAppender(iapp);
+                    iapp.Close();
                 }
             }
         }
@@ -655,8 +668,6 @@ namespace Ralsalio.BioToolbox.Model
                     if (appenders[i].Name == appenderName)
                     {
                         appenderToActivate = appenders[i] as FileAppender;
-                        // ActivateOptions is what makes log4net apply File and AppendToFile.
-                        appenderToActivate.ActivateOptions();
                         //on l'active
                         appenderToActivate.Threshold = Level.All;
                         break;

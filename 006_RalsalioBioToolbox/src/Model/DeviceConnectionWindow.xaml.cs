@@ -49,8 +49,9 @@ namespace Ralsalio.BioToolbox.Model
 				}
 				//test port
 				short port;
-				// Parsing as a short rejects ports above 32767 as well as non-numeric text.
-				if (!Int16.TryParse(portTextBox.Text, out port))
+				// Parsing as a short rejects ports above 32767 as well as non-numeric text; zero and
+				// negative ports are rejected too.
+				if (!Int16.TryParse(portTextBox.Text, out port) || port <= 0)
 				{
 					MessageBox.Show(mResourceManager.GetString("ERRORMESSAGE_NO_PORT"));
 					return;

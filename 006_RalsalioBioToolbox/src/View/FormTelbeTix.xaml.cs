@@ -139,7 +139,11 @@ namespace Ralsalio.BioToolbox.View
 			//get index of row and colum into grid
 			Grid.SetRow(button, (childrenCount % 5));
 			// Buttons fill a column from top to bottom, five rows per column. The seventh button
-			// (6 existing children) goes to row 1, column 1.
+			// (6 existing children) goes to row 1, column 1. A column is added once five are full.
+			if (childrenCount / 5 >= parentGrid.ColumnDefinitions.Count)
+			{
+				parentGrid.ColumnDefinitions.Add(new ColumnDefinition() { Width = new GridLength(175) });
+			}
 			Grid.SetColumn(button, (childrenCount / 5));
 			parentGrid.Children.Add(button);
 		}
