@@ -119,8 +119,8 @@ namespace KMS_Manager
             this.m__priv_admin_id         =  CSTClass.ID_PRIV_ADMIN + (uint)(2 * i__admin_index);
             this.m__pph_write_id          =  CSTClass.ID_PPH_WRITE + (uint)i__admin_index;
             this.m__pph_read_id           =  CSTClass.ID_PPH_READ + (uint)i__admin_index;
-            this.m__priv_read_admin       =  CSTClass.ID_PUB_READ + (uint)(2 * i__admin_index);
-            this.m__pub_read_admin        =  CSTClass.ID_PRIV_READ + (uint)(2 * i__admin_index);
+            this.m__pub_read_admin        =  CSTClass.ID_PUB_READ + (uint)(2 * i__admin_index);
+            this.m__priv_read_admin       =  CSTClass.ID_PRIV_READ + (uint)(2 * i__admin_index);
             this.m__KMSIntObject          =  new KMS_Service.KMSdll();
             this.m__DataAdminAccess       =  new DataAdminAccess();
 
@@ -871,7 +871,7 @@ namespace KMS_Manager
             Int32 iRetVal = CSTClass.KMSMANAGER_DELETE_SUCCESS; // sucessfull operation.
 
             uint uiPubKey           = CSTClass.ID_PUB_ADMIN + (uint)(2 * i__index_admin);
-            uint uiPubKeyAdmin      = CSTClass.ID_PUB_ADMIN + (uint)(2 * i__index_admin + 1);
+            uint uiPrivKey          = CSTClass.ID_PRIV_ADMIN + (uint)(2 * i__index_admin);
             uint uiPphWriteAdmin    = CSTClass.ID_PPH_WRITE + (uint)i__index_admin;
             uint uiPphReadAdmin     = CSTClass.ID_PPH_READ + (uint)i__index_admin;
 
@@ -889,14 +889,14 @@ namespace KMS_Manager
                 return iRetVal;
             }
 
-            // Erase the non-hmac store public key for administrator.
-            if (this.m__KMSIntObject.Erase(uiPubKeyAdmin) < 0)
+            // Erase the store private key for administrator.
+            if (this.m__KMSIntObject.Erase(uiPrivKey) < 0)
             {
                 iRetVal = CSTClass.KMSMANAGER_DELETE_FAILED; // The key was not deleted.
                 return iRetVal;
             }
 
-            // Erase the store private key for administrator.
+            // Erase the non-hmac store public key for administrator.
             if (this.m__KMSIntObject.Erase(uiPubKey) < 0)
             {
                 iRetVal = CSTClass.KMSMANAGER_DELETE_FAILED; // The key was not deleted.
@@ -1061,8 +1061,8 @@ namespace KMS_Manager
             this.m__KMSIntObject.Unload(this.m__priv_admin_id);
             this.m__KMSIntObject.Unload(this.m__pph_write_id);
             this.m__KMSIntObject.Unload(this.m__pph_read_id);
-            this.m__KMSIntObject.Unload(this.m__priv_read_admin);
             this.m__KMSIntObject.Unload(this.m__pub_read_admin);
+            this.m__KMSIntObject.Unload(this.m__priv_read_admin);
             this.m__KMSIntObject.Unload(CSTClass.ID_PRIV_WRITE);
             this.m__KMSIntObject.Unload(CSTClass.ID_PUB_WRITE);
             this.m__KMSIntObject.Unload(this.m__admin_password_id);

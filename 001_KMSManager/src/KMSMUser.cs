@@ -36,8 +36,8 @@ namespace KMS_Manager
             m__pub_user_id = CSTClass.ID_PUB_USER + (UInt32)(2 * i__user_index);
             m__priv_user_id = CSTClass.ID_PRIV_USER + (UInt32)(2 * i__user_index);
             m__pph_read_id = CSTClass.ID_PPH_READ - (UInt32)i__user_index;
-            m__priv_read_user = CSTClass.ID_PRIV_READ - ((UInt32)2 * (UInt32)i__user_index);
-            m__pub_read_user = CSTClass.ID_PUB_READ - ((UInt32)2 * (UInt32)i__user_index);
+            m__priv_read_user = CSTClass.ID_PRIV_READ - (UInt32)(2 * i__user_index);
+            m__pub_read_user = CSTClass.ID_PUB_READ - (UInt32)(2 * i__user_index);
 
             m__KMSIntObject = new KMSdll();
             m__DataUserAccess = new DataUserAccess();
@@ -100,19 +100,19 @@ namespace KMS_Manager
                 l_ret = CSTClass.KMSMANAGER_HASH_ERROR;
                 return l_ret;
             }
-            for (Int32 l_index3 = 0; l_index3 < 16; l_index3++)
+            for (Int32 l_index = 0; l_index < 16; l_index++)
             {
-                l_add_in_end[l_index3] = l__pph_user_priv[l_index3];
+                l_add_in_end[l_index] = l__pph_user_priv[l_index];
             }
-            for (Int32 l_index4 = 0; l_index4 < 32; l_index4++)
+            for (Int32 l_index = 0; l_index < 32; l_index++)
             {
-                if (l_index4 < 20)
+                if (l_index < 20)
                 {
-                    l_pph_user_priv_beg[l_index4] = l__pph_user_priv[l_index4];
+                    l_pph_user_priv_beg[l_index] = l__pph_user_priv[l_index];
                 }
                 else
                 {
-                    l_pph_user_priv_beg[l_index4] = l__pph_user_priv[l_index4 - 20];
+                    l_pph_user_priv_beg[l_index] = l__pph_user_priv[l_index - 20];
                 }
             }
             Buffer.BlockCopy(l_pph_user_priv_beg, 0, l_password_plus_pph_user_priv, 0, 32);
@@ -175,19 +175,19 @@ namespace KMS_Manager
                 l_ret = CSTClass.KMSMANAGER_HASH_ERROR;
                 return l_ret;
             }
-            for (Int32 l_index3 = 0; l_index3 < 16; l_index3++)
+            for (Int32 l_index = 0; l_index < 16; l_index++)
             {
-                l_add_in_end[l_index3] = l__pph_user_priv[l_index3];
+                l_add_in_end[l_index] = l__pph_user_priv[l_index];
             }
-            for (Int32 l_index4 = 0; l_index4 < 32; l_index4++)
+            for (Int32 l_index = 0; l_index < 32; l_index++)
             {
-                if (l_index4 < 20)
+                if (l_index < 20)
                 {
-                    l_pph_user_priv_beg[l_index4] = l__pph_user_priv[l_index4];
+                    l_pph_user_priv_beg[l_index] = l__pph_user_priv[l_index];
                 }
                 else
                 {
-                    l_pph_user_priv_beg[l_index4] = l__pph_user_priv[l_index4 - 20];
+                    l_pph_user_priv_beg[l_index] = l__pph_user_priv[l_index - 20];
                 }
             }
             Buffer.BlockCopy(l_pph_user_priv_beg, 0, l_password_plus_pph_user_priv, 0, 32);

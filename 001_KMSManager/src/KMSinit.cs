@@ -9,7 +9,7 @@ namespace KMS_Manager
     [Guid("A15B1731-4570-4c4d-B07B-38FBE8798258"), ComVisible(true)]
     public class KMSinit : IKMSinit
     {
-        private const String m__kms_manger_version = "1.0";
+        private const String m__kms_manager_version = "1.0";
         private KMS_Service.KMSdll m__KMSIntObject;
         private int m__security_level;
         private KMS_Service.algorithm m__store_algo;
@@ -96,7 +96,7 @@ namespace KMS_Manager
                 lret = CSTClass.KMSMANAGER_WRITE_ERROR;
                 return lret;
             }
-            if (m__KMSIntObject.Write(CSTClass.ID_KMS_MANAGER_VERSION, KMS_Service.InfoType.DATA, CSTClass.StrToByteArray(m__kms_manger_version)) < 0)
+            if (m__KMSIntObject.Write(CSTClass.ID_KMS_MANAGER_VERSION, KMS_Service.InfoType.DATA, CSTClass.StrToByteArray(m__kms_manager_version)) < 0)
             {
                 lret = CSTClass.KMSMANAGER_WRITE_ERROR;
                 return lret;
