@@ -310,24 +310,21 @@ namespace Ralsalio.BioToolbox.Plugins.ConfigurationPlugin
 	        // A null resolver stops Load from fetching external DTDs or entities.
 	        XMLConfig.XmlResolver = null;
 	        XMLConfig.Load(fileName);
-	        XmlNode Node1, Node2;
 
 	        // recherche des cles de configuration contenues dans le xml
-	        foreach(XmlNode nd in XMLConfig.ChildNodes)
+	        foreach(XmlNode configurationNode in XMLConfig.ChildNodes)
 	        {
-		        Node1 = (XmlNode) nd;
-		        if(Node1.Name == "CONFIGURATION")
+		        if(configurationNode.Name == "CONFIGURATION")
 		        {
-			        if((Node1.Attributes["TYPE"].Value == "apply")||(Node1.Attributes["TYPE"].Value == "verify"))
+			        if((configurationNode.Attributes["TYPE"].Value == "apply")||(configurationNode.Attributes["TYPE"].Value == "verify"))
 			        {
-				        foreach(XmlNode nd1 in Node1.ChildNodes)
+				        foreach(XmlNode configMaNode in configurationNode.ChildNodes)
 				        {
-					        Node2 = (XmlNode) nd1;
-					        if(Node2.Name == "CONFIG_MA")
+					        if(configMaNode.Name == "CONFIG_MA")
 					        {								
-						        foreach(XmlNode nd2 in Node2.ChildNodes)
+						        foreach(XmlNode keyNode in configMaNode.ChildNodes)
 						        {
-							        if(nd2.Name == "KEY")
+							        if(keyNode.Name == "KEY")
 							        {
                                         // A KEY with no NAME or no PRESENT attribute, or a name
                                         // already loaded, makes Add or the lookup throw; the empty
@@ -335,7 +332,7 @@ namespace Ralsalio.BioToolbox.Plugins.ConfigurationPlugin
                                         // occurrence wins.
                                         try
                                         {
-                                            string keyName = nd2.Attributes["NAME"].Value;
+                                            string keyName = keyNode.Attributes["NAME"].Value;
                                             //on supprime le "/" existant éventuellement en début de nom (bug connu dans les xml 1.x)
                                             if (keyName.StartsWith("/"))
                                             {
@@ -344,7 +341,7 @@ namespace Ralsalio.BioToolbox.Plugins.ConfigurationPlugin
                                     ConfigurationKeyAttributes key = new ConfigurationKeyAttributes();
 								            // Any PRESENT value other than exactly "true" (e.g.
 								            // "True") is treated as absent.
-								            if(nd2.Attributes["PRESENT"].Value == "true")
+								            if(keyNode.Attributes["PRESENT"].Value == "true")
 								            {
 									            key.present = true;
                                                 try
@@ -352,7 +349,7 @@ namespace Ralsalio.BioToolbox.Plugins.ConfigurationPlugin
                                                     // A missing attribute makes the indexer return null,
                                                     // so the NullReferenceException is what clears the
                                                     // flag.
-                                                    key.value = nd2.Attributes["VALUE"].Value;
+                                                    key.value = keyNode.Attributes["VALUE"].Value;
                                                     key.IsValuePresent = true;
                                                 }
                                                 catch
@@ -361,7 +358,7 @@ namespace Ralsalio.BioToolbox.Plugins.ConfigurationPlugin
                                                 }
                                                 try
                                                 {
-                                                    key.type = nd2.Attributes["TYPE"].Value;
+                                                    key.type = keyNode.Attributes["TYPE"].Value;
                                                     key.IsTypePresent = true;
                                                 }
                                                 catch

@@ -98,8 +98,8 @@ namespace Ralsalio.BioToolbox.Plugins.ConfigurationPlugin
 
             // The lookup is by the simple interface name, so any interface called IUpdateDevice in
             // any namespace matches.
-            System.Type iConfigurationDevice = deviceType.GetInterface("IUpdateDevice");
-            if (iConfigurationDevice == null)
+            System.Type iUpdateDevice = deviceType.GetInterface("IUpdateDevice");
+            if (iUpdateDevice == null)
                 { return false; }
             else
                 { return true; }

@@ -122,20 +122,20 @@ namespace Ralsalio.BioToolbox.Plugins.ConfigurationPlugin
             else
             {
    
-                Paragraph result1Paragraph = new Paragraph();
+                Paragraph resultParagraph = new Paragraph();
                 // LineHeight 1 keeps result lines tightly stacked.
-                result1Paragraph.LineHeight = 1;
-                result1Paragraph.Inlines.Add(new Run(result));
+                resultParagraph.LineHeight = 1;
+                resultParagraph.Inlines.Add(new Run(result));
 
 
                 // Newest results are inserted at the top, so the list reads latest first.
                 if (mResultFlowDocument.Blocks.FirstBlock != null)
                 {
-                    mResultFlowDocument.Blocks.InsertBefore(mResultFlowDocument.Blocks.FirstBlock, result1Paragraph);
+                    mResultFlowDocument.Blocks.InsertBefore(mResultFlowDocument.Blocks.FirstBlock, resultParagraph);
                 }
                 else
                 {
-                    mResultFlowDocument.Blocks.Add(result1Paragraph);
+                    mResultFlowDocument.Blocks.Add(resultParagraph);
                 }
             }
             

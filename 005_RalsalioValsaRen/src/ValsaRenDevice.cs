@@ -133,9 +133,9 @@ namespace Ralsalio.ValsaRen
         
             // The timeout is sent in milliseconds. With the default 15 seconds this is 15000.
             // SetTimeout caps it at 29, so the value stays at or below 29000.
-            l_v_Ret = m_MATerminal.EnrolAndExport(l_v_Record, (short)0, (int)0, (short)1, 
-                                                   (short)0, (short)1, ref l_v_TerminalResult,ref l_v_Score,
-                                                   ref l_v_Index, ref l_v_Status, m_Timeout*1000, (int)0);
+            l_v_Ret = m_MATerminal.EnrolAndExport(l_v_Record, 0, 0, 1, 
+                                                   0, 1, ref l_v_TerminalResult,ref l_v_Score,
+                                                   ref l_v_Index, ref l_v_Status, m_Timeout*1000, 0);
 
             // A nonzero return code and a nonzero terminal result are both failures. Only return
             // code 5 is reported as a timeout; every other failure, including a zero return code
@@ -157,8 +157,7 @@ namespace Ralsalio.ValsaRen
             // another type there.
             object l_v_Object = new object();
             l_v_Record.GetParam("PK0", ref l_v_Object);
-            byte[] l_v_Template = (byte[])l_v_Object;
-            return l_v_Template;
+            return (byte[])l_v_Object;
 
         }
 
@@ -203,7 +202,7 @@ namespace Ralsalio.ValsaRen
 
             // The reference template is matched on the terminal. As in CaptureFinger, return code
             // 5 maps to TimeoutException and any other nonzero code maps to VerificationException.
-            l_v_Ret = m_MATerminal.Authenticate(l_v_Record, (short)5, (short)0, ref l_v_Authentication,
+            l_v_Ret = m_MATerminal.Authenticate(l_v_Record, 5, 0, ref l_v_Authentication,
                                          m_Timeout * 1000, 0, 29000);
             if (l_v_Ret != ILVOK)
             {
