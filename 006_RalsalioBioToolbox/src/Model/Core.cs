@@ -204,15 +204,8 @@ namespace Ralsalio.BioToolbox.Model
         private List<RalsalioDevice> GetDeviceListBySerialNumber(string[] serialNumbers)
         {
             List<RalsalioDevice> result = new List<RalsalioDevice>();
-            try
-            {
-                for (int i = 0; i < serialNumbers.Length; i++)
-                    result.Add(GetDeviceBySerialNumber(serialNumbers[i]));
-            }
-            catch
-            {
-                throw;
-            }
+            for (int i = 0; i < serialNumbers.Length; i++)
+                result.Add(GetDeviceBySerialNumber(serialNumbers[i]));
             return result;
         }
         /// <summary>
@@ -545,13 +538,13 @@ namespace Ralsalio.BioToolbox.Model
         /// </summary>
         public void AddFeature(IButtonFeature feature, string tabName)
         {
-            mFeatureList.Add((IFeature)feature);
-            OnNewButtonFeatureNotify(((IFeature)feature).Name, tabName);
+            mFeatureList.Add(feature);
+            OnNewButtonFeatureNotify(feature.Name, tabName);
         }
 
         public void AddFeature(ITabItemFeature feature)
         {
-            this.mFeatureList.Add((IFeature)feature);
+            this.mFeatureList.Add(feature);
             this.OnNewTabItemFeatureNotify(feature.tabItem);
         }
 
@@ -569,8 +562,7 @@ namespace Ralsalio.BioToolbox.Model
 
             try
             {
-                RalsalioDevice result = GetDeviceBySerialNumber(mSelectedDeviceSerialNumber);
-                return result;
+                return GetDeviceBySerialNumber(mSelectedDeviceSerialNumber);
             }
             catch
             {
@@ -587,8 +579,7 @@ namespace Ralsalio.BioToolbox.Model
         {
             try
             {
-                List<RalsalioDevice> results = GetDeviceListBySerialNumber(mCheckedDevicesSerialNumbers);
-                return results;
+                return GetDeviceListBySerialNumber(mCheckedDevicesSerialNumbers);
             }
             catch
             {
