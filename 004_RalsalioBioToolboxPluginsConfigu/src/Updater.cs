@@ -185,13 +185,9 @@ namespace Ralsalio.BioToolbox.Plugins.ConfigurationPlugin
 
             OnResultNotify(DateTime.Now.ToLongTimeString() + " " + mResourceManager.GetString("TEXT_BEGIN_UPDATE") + System.Environment.NewLine);
 
-            // Create a thread to prevent GUI from hanging
-            Thread thread = new Thread(
-                () =>
-                {
-                    // The windows pass result lines to their own dispatcher.
-                    UpdateProcessing();
-                });
+            // Create a thread to prevent GUI from hanging. The windows pass result lines to their
+            // own dispatcher.
+            Thread thread = new Thread(UpdateProcessing);
             thread.Name = "UpdateThread";
             thread.Start();
         }
